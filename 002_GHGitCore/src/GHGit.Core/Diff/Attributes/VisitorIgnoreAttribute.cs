@@ -1,0 +1,7 @@
+using System;
+
+namespace GHGit.Core.Diff.Attributes
+{
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    internal class VisitorIgnoreAttribute : Attribute { }
+}

@@ -1,0 +1,19 @@
+using SELNEVO.IO.Hopper.Extensions;
+
+namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
+{
+    /// <summary>
+    /// Represents a Scripting Component for the Monaco protocol
+    /// </summary>
+    internal class ScriptingComponentChunkMonaco : ScriptingComponentChunkBase
+    {
+        #region Properties
+        public VariableParamContainerChunk Parameters
+        {
+            get => ExtractChunkUnchecked<VariableParamContainerChunk>(-1);
+            set => OverrideChildChunk(value);
+        }
+        #endregion
+    }
+
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using SELNEVO.IO.Hopper.Extensions;
+
+namespace SELNEVO.IO.Hopper.Data.Chunks
+{
+    /// <summary>
+    /// Represents a base chunk class for processing revisions in a Solution chunk
+    /// </summary>
+    internal class RevisionsChunk : ChunkBase
+    {
+        #region Constants
+        const string REVISIONCOUNT_ITEM_KEY = "RevisionCount";
+        #endregion
+
+        #region Overrides
+        protected override string ChunkName => "Revisions";
+        #endregion
+
+        #region Constructors
+
+        public RevisionsChunk() : base() { }
+
+        public RevisionsChunk(int revisionsCount, IEnumerable<RevisionChunk> revisions) : base()
+        {
+            RevisionCount = revisionsCount;
+            Revisions = revisions;
+        }
+        #endregion
+
+        #region Properties
+        public int RevisionCount
+        {
+            get => ExtractKeyedItem<int>(REVISIONCOUNT_ITEM_KEY);
+            set => OverrideKeyedItem(REVISIONCOUNT_ITEM_KEY, value);
+        }
+
+        public IEnumerable<RevisionChunk> Revisions
+        {
+            get => ExtractChunkCollection<RevisionChunk>(RevisionCount);
+            set => OverrideChunkCollection(value);
+        }
+        #endregion
+    }
+}

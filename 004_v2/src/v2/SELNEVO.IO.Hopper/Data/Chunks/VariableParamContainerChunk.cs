@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using SELNEVO.IO.Hopper.Exceptions;
+using SELNEVO.IO.Hopper.Extensions;
+
+namespace SELNEVO.IO.Hopper.Data.Chunks
+{
+    /// <summary>
+    /// Represents the Component chunk section for a Scripting Component
+    /// </summary>
+    internal class VariableParamContainerChunk : ContainerChunk
+    {
+        #region Constructors
+        public VariableParamContainerChunk() : base() { }
+
+        public VariableParamContainerChunk(
+          Guid instanceId,
+          string name,
+          string nickName,
+          string description,
+          AttributeChunk attributes,
+          ParameterDataChunk parameters,
+          IDictionary<string, object> itemsMap
+        ) : base(itemsMap)
+        {
+            InstanceId = instanceId;
+            Name = name;
+            NickName = nickName;
+            Description = description;
+            Attributes = attributes;
+            Parameters = parameters;
+        }
+        #endregion
+
+        #region Properties
+        internal ParameterDataChunk Parameters
+        {
+            get => ExtractChunkUnchecked<ParameterDataChunk>(-1);
+            set => OverrideChildChunk(value);
+        }
+        #endregion
+    }
+}

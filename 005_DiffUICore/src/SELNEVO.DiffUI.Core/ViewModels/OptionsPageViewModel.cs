@@ -1,0 +1,9 @@
+namespace SELNEVO.DiffUI.Core.ViewModels
+{
+    public class OptionsPageViewModel : ViewModelBase
+    {
+        public OptionsPageViewModel()
+        {
+        }
+    }
+}

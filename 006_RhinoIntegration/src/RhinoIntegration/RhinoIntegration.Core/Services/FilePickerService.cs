@@ -1,0 +1,22 @@
+using SELNEVO.DiffUI.Core.Interfaces;
+using Eto.Forms;
+using Rhino.UI;
+
+namespace SELNEVO.RhinoIntegration.Core.Services
+{
+    public class FilePickerService : IFilePickerService
+    {
+        public bool PickFile(string filter, out string filePath)
+        {
+            filePath = null;
+            var dlg = new SaveFileDialog();
+            dlg.Filters.Add(filter);
+            if (dlg.ShowDialog(RhinoEtoApp.MainWindow) == DialogResult.Ok)
+            {
+                filePath = dlg.FileName;
+                return true;
+            }
+            return false;
+        }
+    }
+}
