@@ -24,7 +24,7 @@ namespace GHGit.Core.Utilities
                 return "";
             }
 
-            if (node.GetNodeType(out _, out var componenNode) != EntityType.Component)
+            if (node.GetNodeType(out _, out var componenNode) != NodeType.ComponentNode)
             {
                 return "";
             }

@@ -1,0 +1,8 @@
+namespace GHGit.Core.Data.Graph
+{
+    internal enum ComponentTableDirection
+    {
+        LeftToRight,
+        TopToBottom
+    }
+}

@@ -1,0 +1,8 @@
+namespace GHGit.Core.Data.Graph
+{
+    public enum NodeType
+    {
+        ComponentNode,
+        ParamNode
+    }
+}

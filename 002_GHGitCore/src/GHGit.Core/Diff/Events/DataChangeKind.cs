@@ -1,0 +1,9 @@
+namespace GHGit.Core.Diff.Events
+{
+    public enum DataChangeKind
+    {
+        Added,
+        Changed,
+        Deleted
+    }
+}

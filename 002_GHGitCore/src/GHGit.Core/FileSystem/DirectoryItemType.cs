@@ -1,0 +1,8 @@
+namespace GHGit.Core.FileSystem
+{
+    public enum DirectoryItemType
+    {
+        File,
+        Folder
+    }
+}
