@@ -52,7 +52,7 @@ internal static class ObjectExtractor
 
     internal static ScriptingComponentParamConverterData GetConverterData(this InputParamChunk inputParam)
     {
-        if (!inputParam.TryExtractFromChunk<ConverterDataChunk, InputParamChunk>(out var converterDataChunk))
+        if (!ChunkBase.TryExtractFromChunk<ConverterDataChunk, InputParamChunk>(inputParam, out var converterDataChunk))
         {
             return null;
         }
@@ -65,7 +65,7 @@ internal static class ObjectExtractor
 
     internal static ScriptingComponentParamConverterData GetConverterData(this OutputParamChunk inputParam)
     {
-        if (!inputParam.TryExtractFromChunk<ConverterDataChunk, OutputParamChunk>(out var converterDataChunk))
+        if (!ChunkBase.TryExtractFromChunk<ConverterDataChunk, OutputParamChunk>(inputParam, out var converterDataChunk))
         {
             return null;
         }

@@ -7,7 +7,7 @@ internal class IndexKey
 
   #region Constructors
 
-  public IndexKey(string key, int index)
+  public IndexKey(string key, int index = -1)
   {
     _key = key;
     _index = index;

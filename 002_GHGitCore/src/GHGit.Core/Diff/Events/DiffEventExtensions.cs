@@ -148,12 +148,12 @@ namespace GHGit.Core.Diff.Events
                     if (dcDiffEvent.After == null)
                     {
                         before.TryGetNode(dcDiffEvent.ParentId, out var dcbNode);
-                        name = dcbNode.IsParentLess ? $"{dcbNode.GetNodeName()} '{dcDiffEvent.Key}'" : $"{before.GetOutgoingNodes(dcbNode.Id).First().GetNodeName()}: {dcbNode.GetNodeName()} '{dcDiffEvent.Key}'";
+                        name = dcbNode.IsParentLess ? $"{dcbNode.GetNodeName()} '{dcDiffEvent.Key}'" : $"{before.GetIncomingNodes(dcbNode.Id).Concat(before.GetOutgoingNodes(dcbNode.Id)).OfType<ComponentNode>().First().GetNodeName()}: {dcbNode.GetNodeName()} '{dcDiffEvent.Key}'";
                     }
                     else
                     {
                         after.TryGetNode(dcDiffEvent.ParentId, out var dcaNode);
-                        name = dcaNode.IsParentLess ? $"{dcaNode.GetNodeName()} '{dcDiffEvent.Key}'" : $"{after.GetOutgoingNodes(dcaNode.Id).First().GetNodeName()}: {dcaNode.GetNodeName()} '{dcDiffEvent.Key}'";
+                        name = dcaNode.IsParentLess ? $"{dcaNode.GetNodeName()} '{dcDiffEvent.Key}'" : $"{after.GetIncomingNodes(dcaNode.Id).Concat(after.GetOutgoingNodes(dcaNode.Id)).OfType<ComponentNode>().First().GetNodeName()}: {dcaNode.GetNodeName()} '{dcDiffEvent.Key}'";
                     }
 
                     break;

@@ -177,7 +177,7 @@ internal static class ChunkExtensions
     internal static bool TryAppendChunk(this GH_Chunk chunk, ChunkBase other)
         => other.TryAppendToChunk(chunk);
 
-    internal static bool TryConvertToGHType(Type type, out GH_Types ghType)
+    internal static bool TryConvertToGHType(this Type type, out GH_Types ghType)
     {
         var nullable = Nullable.GetUnderlyingType(type);
         if (nullable != null) { type = nullable; }

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELNEVO.IO.Hopper.Data.Chunks.PersistentData;
-using SELNEVO.IO.Hopper.Data.Grasshopper;
-using SELNEVO.IO.Hopper.Extensions;
 
 
 namespace SELNEVO.IO.Hopper.Data.Chunks

@@ -1,4 +1,3 @@
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {

@@ -1,4 +1,3 @@
-using SELNEVO.IO.Hopper.Extensions;
 using GH_IO.Serialization;
 using GH_IO.Types;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks.Slider
 {

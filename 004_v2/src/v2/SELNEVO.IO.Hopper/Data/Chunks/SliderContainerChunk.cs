@@ -2,7 +2,6 @@ using GH_IO.Types;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks.Slider
 {

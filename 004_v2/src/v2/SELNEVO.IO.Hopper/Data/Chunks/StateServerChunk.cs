@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using SELNEVO.IO.Hopper.Exceptions;
-using SELNEVO.IO.Hopper.Extensions;
 using SELNEVO.IO.Hopper.Data.MappedTypes;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks.SolutionState

@@ -1,6 +1,5 @@
 using GH_IO.Serialization;
 using System.Drawing;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {

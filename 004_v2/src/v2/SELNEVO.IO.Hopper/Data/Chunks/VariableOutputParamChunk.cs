@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using GH_IO.Serialization;
-using SELNEVO.IO.Hopper.Data.Grasshopper;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {

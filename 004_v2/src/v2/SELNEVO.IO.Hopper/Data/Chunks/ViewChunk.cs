@@ -1,5 +1,4 @@
 using System.Drawing;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {

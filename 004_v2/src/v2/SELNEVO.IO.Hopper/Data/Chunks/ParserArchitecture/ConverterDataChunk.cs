@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SELNEVO.IO.Hopper.Exceptions;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
 {

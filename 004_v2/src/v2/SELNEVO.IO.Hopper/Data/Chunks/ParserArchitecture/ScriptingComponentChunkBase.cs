@@ -1,6 +1,4 @@
 using System.Linq;
-using SELNEVO.IO.Hopper.Exceptions;
-using SELNEVO.IO.Hopper.Extensions;
 
 namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
 {

@@ -1,0 +1,115 @@
+using GHGit.Core.Diff;
+using GHGit.Core.Diff.Events;
+using GHGit.Core.Diff.Tree;
+using SELNEVO.IO.Hopper.Data;
+using Xunit;
+
+namespace BranchHopper.Tests
+{
+    public class DiffTests
+    {
+        internal static Sample Edited() => new Sample
+        {
+            AddX = 150, WithExtra = true, WithNegative = false, WirePanelToAdd = false, NumberValue = 2, SliderValue = 7,
+            PythonScript = "a = 2 * x", CSharpScript = "A = 2 * x;"
+        };
+
+        private static string Describe(IDiffEvent e, DiffTree tree)
+        {
+            e.GetName(tree.Before, tree.After, out var name, out _);
+            return $"{e.EventType} {name}";
+        }
+
+        private static GH_VPArchive Before => FileIOTests.Read(new Sample());
+
+        [Fact]
+        public void EachEditGivesItsEventNamingTheComponents()
+        {
+            var tree = DiffTreeFactory.CreateDiff(Before, FileIOTests.Read(Edited()));
+
+            Assert.Equal(new[]
+            {
+                "ComponentAdded Extra", "ComponentMoved Addition", "ComponentRemoved Negative", "ConnectionRemoved Panel -> Addition",
+                "DataChanged Slider 'Value'", "PersistentDataChanged Number",
+                "ScriptingComponentScriptChanged C# Script 'Script changed'", "ScriptingComponentScriptChanged Python Script 'Script changed'",
+            }, tree.GetRootNodes().Select(e => Describe(e, tree)).OrderBy(n => n, StringComparer.Ordinal));
+
+            var added = tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentAdded);
+            var addedChildren = tree.GetDiffEvents(added).Select(e => Describe(e, tree)).ToList();
+            Assert.Contains("ComponentAdded Value", addedChildren);
+            Assert.Contains("ConnectionAdded Result -> Extra", addedChildren);
+            var addedInput = tree.GetDiffEvents(added).Single(e => e.EventType == DiffEventType.ComponentAdded && Describe(e, tree).EndsWith("Value"));
+            Assert.Contains("ConnectionAdded Addition -> Extra", tree.GetDiffEvents(addedInput).Select(e => Describe(e, tree)));
+            Assert.Contains("DataChanged Extra: Result 'Name'", tree.GetDiffEvents(tree.GetDiffEvents(added).Single(e => Describe(e, tree) == "ComponentAdded Result")).Select(e => Describe(e, tree)));
+
+            var moved = tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentMoved);
+            Assert.Equal(new[] { "A", "B", "Result" }, tree.GetDiffEvents(moved).Select(e => Describe(e, tree).Split(' ')[1]).OrderBy(n => n));
+            Assert.Equal(5, tree.GetDependentCount(tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentRemoved)));
+        }
+
+        [Fact]
+        public void StreamFactoriesAndTaskManagerAgree()
+        {
+            var before = Before;
+            var after = FileIOTests.Read(new Sample { SliderValue = 9 });
+            var stream = DiffEventFactory.CreateDiffEventStream(before, after).ToList();
+            var manager = new DiffTreeTaskManager();
+            var states = 0;
+            manager.StateChanged += (s, e) => states++;
+
+            var jobId = manager.AddCompareJob(Guid.NewGuid(), before, after);
+            var fromManager = manager.GetCurrentResultAsync(jobId).Result;
+            var fromAsync = DiffTreeFactory.CreateDiffAsync(before, after, CancellationToken.None).Result;
+
+            Assert.Equal("DataChanged", stream.Single().EventType.ToString());
+            Assert.Equal(stream.Single().Path, fromManager.GetDiffEvents().Single().Path);
+            Assert.Equal(stream.Single().Path, fromAsync.GetRootNodes().Single().Path);
+            Assert.False(manager.IsRunning);
+            Assert.Equal(2, states);
+        }
+
+        [Fact]
+        public void PatchBringsBeforeToAfterAndLeavesRemovedEventsOut()
+        {
+            var after = FileIOTests.Read(Edited());
+            var before = Before;
+            Assert.True(new TreePatch(DiffTreeFactory.CreateDiff(before, after), before.Graph).TryPatch());
+            Assert.Empty(DiffEventFactory.CreateDiffEventStream(before, after));
+
+            var undone = Before;
+            var tree = DiffTreeFactory.CreateDiff(undone, after);
+            Assert.True(tree.Remove(tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentMoved)));
+            Assert.True(new TreePatch(tree, undone.Graph).TryPatch());
+            var left = DiffTreeFactory.CreateDiff(undone, after);
+            Assert.Equal(DiffEventType.ComponentMoved, left.GetRootNodes().Single().EventType);
+            Assert.Equal(3, left.GetDependentCount(left.GetRootNodes().Single()));
+        }
+
+        [Fact]
+        public void MergedPatchesCarryBothEdits()
+        {
+            var target = Before;
+            var ours = new TreePatch(DiffTreeFactory.CreateDiff(Before, FileIOTests.Read(new Sample { AddX = 150 })), target.Graph);
+            var theirs = new TreePatch(DiffTreeFactory.CreateDiff(Before, FileIOTests.Read(new Sample { SliderValue = 8, NumberValue = 3 })), Before.Graph);
+
+            Assert.True(ours.TryMerge(theirs));
+            Assert.True(ours.TryPatch());
+
+            Assert.Empty(DiffEventFactory.CreateDiffEventStream(target, FileIOTests.Read(new Sample { AddX = 150, SliderValue = 8, NumberValue = 3 })));
+        }
+
+        [Fact]
+        public void DuplicateAndDotText()
+        {
+            var archive = Before;
+            var copy = archive.Duplicate();
+            var dot = copy.VisualizeGraph();
+
+            Assert.NotSame(archive.Graph, copy.Graph);
+            Assert.Empty(DiffEventFactory.CreateDiffEventStream(archive, copy));
+            Assert.Contains(">Addition<", dot);
+            Assert.Contains(">Negative<", dot);
+            Assert.Contains(">Slider<", dot);
+        }
+    }
+}
