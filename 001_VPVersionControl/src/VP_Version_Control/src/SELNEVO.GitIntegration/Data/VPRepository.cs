@@ -109,7 +109,7 @@ namespace SELNEVO.GitIntegration.Data
     {
       //LibGit2Sharp returns nonzero if there are either uncommited changes or if there are other
       //difference between two repos (?) so even if we have one commit we have a difference. Handle with this.
-      if (item.Status == ChangeKind.Modified)
+      if (item.Status == ChangeKind.Modified && ChangedItem.GetItemType(item.Path) == ChangedItemType.VPFile)
       {
         var oldBlob = repo.Lookup<Blob>(item.OldOid);
         var newBlob = repo.Lookup<Blob>(item.Oid);
@@ -369,9 +369,12 @@ namespace SELNEVO.GitIntegration.Data
         return result;
       }
 
-      public void StashChanges()
+      public void StashChanges(string name, string email)
       {
-        throw new NotImplementedException("Stashing not implemented yet!");
+        using (var repo = new Repository(_path))
+        {
+          repo.Stashes.Add(new Signature(name, email, DateTimeOffset.UtcNow), StashModifiers.Default);
+        }
       }
 
       public void RevertChanges(ChangedItem change)
@@ -414,7 +417,7 @@ namespace SELNEVO.GitIntegration.Data
       {
         using (var repo = new Repository(_path))
         {
-          Commands.Fetch(repo, remote, Enumerable.Empty<string>(), new FetchOptions(), $"Fetching from {repo}");
+          Commands.Fetch(repo, string.IsNullOrEmpty(remote) ? "origin" : remote, Enumerable.Empty<string>(), new FetchOptions(), $"Fetching from {repo}");
         }
       }
 
