@@ -39,7 +39,7 @@ namespace SELNEVO.DiffUI.Core.Models
             _tree = tree;
             _model = diffEvent;
             HasParent = hasParent;
-            GHGit.Core.Diff.Events.DiffEventExtensions.GetName(diffEvent, tree.Before, tree.After, ref _name, ref NickName);
+            GHGit.Core.Diff.Events.DiffEventExtensions.GetName(diffEvent, tree.Before, tree.After, out _name, out NickName);
         }
 
         public void ExpandChildren()
@@ -146,11 +146,11 @@ namespace SELNEVO.DiffUI.Core.Models
             GHGit.Core.Data.Graph.ComponentNode componentNode;
             switch (GHGit.Core.Data.Graph.NodeExtensions.GetNodeType(node, out paramNode, out componentNode))
             {
-                case GHGit.Core.Data.Graph.NodeType.Component:
+                case GHGit.Core.Data.Graph.NodeType.ComponentNode:
                     ComponentName = componentNode.Component.Name;
                     ComponentType = "Component";
                     break;
-                case GHGit.Core.Data.Graph.NodeType.Param:
+                case GHGit.Core.Data.Graph.NodeType.ParamNode:
                     ComponentName = paramNode.Param.Name;
                     ComponentType = "Parameter";
                     break;
@@ -265,11 +265,11 @@ namespace SELNEVO.DiffUI.Core.Models
                     ItemType = TrackedItemType.Folder;
                     Icon = SELNEVO.DiffUI.Core.Properties.Resources.folder;
                     break;
-                case SELNEVO.GitIntegration.Data.ChangedItemType.GH_File:
+                case SELNEVO.GitIntegration.Data.ChangedItemType.File:
                     ItemType = TrackedItemType.File;
                     Icon = SELNEVO.DiffUI.Core.Properties.Resources.file;
                     break;
-                case SELNEVO.GitIntegration.Data.ChangedItemType.VPL_File:
+                case SELNEVO.GitIntegration.Data.ChangedItemType.VPFile:
                     ItemType = TrackedItemType.VPFile;
                     Icon = SELNEVO.DiffUI.Core.Properties.Resources.vp_file;
                     break;

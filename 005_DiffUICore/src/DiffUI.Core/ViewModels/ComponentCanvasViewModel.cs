@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
 
-using SELNEVO.DiffUI.Core.Extensions;
 using SELNEVO.DiffUI.Core.Models;
 using SELNEVO.DiffUI.Core.Models.Canvas;
 
@@ -25,7 +24,7 @@ public class ComponentCanvasViewModel : ViewModelBase
         IEnumerable<CanvasItemModelBase> items = Enumerable.Empty<CanvasItemModelBase>();
         switch (diffEvent.After.GetNodeType(out ParamNode? p, out ComponentNode? c))
         {
-            case NodeType.Component:
+            case NodeType.ComponentNode:
                 var incomingParams = after.GetIncomingNodes(c)
                     .Cast<ParamNode>()
                     .OrderBy(p => p.Param.FileIndex)
@@ -61,7 +60,7 @@ public class ComponentCanvasViewModel : ViewModelBase
                 items = [cc, .. arrIn, .. arrOut];
                 break;
 
-            case NodeType.Param:
+            case NodeType.ParamNode:
                 var cp = new CanvasComponentModel(p.Param.Name, p.Param.NickName, p.Param.Pivot, p.Param.Bounds);
                 items = [cp];
                 break;

@@ -211,6 +211,8 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
         private void StashAll()
         {
+            _repo.StashChanges(UserName, UserEmail);
+            UpdateTrackedItems(_repo);
         }
 
         public RelayCommand StashAllCommand => new(StashAll);

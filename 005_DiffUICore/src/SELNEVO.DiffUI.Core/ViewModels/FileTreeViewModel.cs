@@ -109,7 +109,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             if (item is not DirectoryItemModel dirItem)
                 return false;
 
-            if(dirItem.Type == DirectoryItemType.Directory)
+            if(dirItem.Type == DirectoryItemType.Folder)
             {
                 // Do not show hidden files
                 if (Path.GetFileName(dirItem.Path).First() == '.')

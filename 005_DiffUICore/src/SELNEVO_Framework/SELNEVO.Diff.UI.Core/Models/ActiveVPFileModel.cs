@@ -15,10 +15,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using SELNEVO.DiffUI.Core.Commands;
 using SELNEVO.DiffUI.Core.Data;
-using SELNEVO.DiffUI.Core.Editor;
 using SELNEVO.DiffUI.Core.Interfaces;
 using SELNEVO.DiffUI.Core.Properties;
-using SELNEVO.DiffUI.Core.Utils;
 using SELNEVO.DiffUI.Core.ViewModels;
 using SELNEVO.GitIntegration.Data;
 using SELNEVO.GitIntegration.DataAccess;
@@ -350,12 +348,12 @@ namespace SELNEVO.DiffUI.Core.Models
             var addedEvent = diffEvent as ComponentAddedDiffEvent;
             switch (after[addedEvent.After.Id].GetNodeType(out var paramNode, out var componentNode))
             {
-                case NodeType.Component:
+                case NodeType.ComponentNode:
                     ComponentName = componentNode.Component.Name;
                     ComponentType = "Component";
                     StoredData = componentNode.Component.Data;
                     break;
-                case NodeType.Param:
+                case NodeType.ParamNode:
                     ComponentName = paramNode.Param.Name;
                     ComponentType = "Parameter";
                     StoredData = paramNode.Param.Data;
@@ -375,12 +373,12 @@ namespace SELNEVO.DiffUI.Core.Models
             var movedEvent = diffEvent as ComponentMovedDiffEvent;
             switch (before[movedEvent.Before.Id].GetNodeType(out var paramNode, out var componentNode))
             {
-                case NodeType.Component:
+                case NodeType.ComponentNode:
                     ComponentName = componentNode.Component.Name;
                     ComponentType = "Component";
                     StoredData = componentNode.Component.Data;
                     break;
-                case NodeType.Param:
+                case NodeType.ParamNode:
                     ComponentName = paramNode.Param.Name;
                     ComponentType = "Parameter";
                     StoredData = paramNode.Param.Data;
@@ -405,12 +403,12 @@ namespace SELNEVO.DiffUI.Core.Models
             var removedEvent = diffEvent as ComponentRemovedDiffEvent;
             switch (before[removedEvent.Before.Id].GetNodeType(out var paramNode, out var componentNode))
             {
-                case NodeType.Component:
+                case NodeType.ComponentNode:
                     ComponentName = componentNode.Component.Name;
                     ComponentType = "Component";
                     StoredData = componentNode.Component.Data;
                     break;
-                case NodeType.Param:
+                case NodeType.ParamNode:
                     ComponentName = paramNode.Param.Name;
                     ComponentType = "Parameter";
                     StoredData = paramNode.Param.Data;

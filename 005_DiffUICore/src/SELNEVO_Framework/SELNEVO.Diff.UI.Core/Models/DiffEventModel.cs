@@ -14,7 +14,7 @@ namespace SELNEVO.DiffUI.Core.Models
 
             switch (diffEvent.EventType)
             {
-                case DiffEventType.Position:
+                case DiffEventType.ComponentMoved:
                     _icon = Resources.component_moved;
                     break;
                 case DiffEventType.ComponentAdded:
@@ -23,10 +23,10 @@ namespace SELNEVO.DiffUI.Core.Models
                 case DiffEventType.ComponentRemoved:
                     _icon = Resources.component_removed;
                     break;
-                case DiffEventType.EdgeAdded:
+                case DiffEventType.ConnectionAdded:
                     _icon = Resources.connection_added;
                     break;
-                case DiffEventType.EdgeRemoved:
+                case DiffEventType.ConnectionRemoved:
                     _icon = Resources.connection_removed;
                     break;
                 case DiffEventType.DataChanged:

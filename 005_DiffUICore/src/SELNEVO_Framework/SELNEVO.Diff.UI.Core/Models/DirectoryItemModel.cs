@@ -1,6 +1,5 @@
 using GHGit.Core.Data.Graph;
 using GHGit.Core.FileSystem;
-using GHGit.Core.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -9,10 +8,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using SELNEVO.DiffUI.Core.Commands;
-using SELNEVO.DiffUI.Core.Editor;
 using SELNEVO.DiffUI.Core.Interfaces;
 using SELNEVO.DiffUI.Core.Properties;
-using SELNEVO.DiffUI.Core.Utils;
 using SELNEVO.DiffUI.Core.ViewModels;
 
 namespace SELNEVO.DiffUI.Core.Models

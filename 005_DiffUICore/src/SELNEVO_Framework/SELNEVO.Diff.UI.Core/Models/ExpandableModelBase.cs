@@ -1,4 +1,3 @@
-using GHGit.Core.Services;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

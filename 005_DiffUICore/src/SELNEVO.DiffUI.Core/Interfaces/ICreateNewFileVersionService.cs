@@ -1,0 +1,7 @@
+namespace SELNEVO.DiffUI.Core.Interfaces
+{
+    public interface ICreateNewFileVersionService
+    {
+        void CreateNewFileVersion();
+    }
+}

@@ -1,0 +1,10 @@
+using SELNEVO.DiffUI.Core.Models;
+
+namespace SELNEVO.DiffUI.Core.Interfaces
+{
+    public interface ISettingsService
+    {
+        UserSettings LoadSettings();
+        void SaveSettings(UserSettings settings);
+    }
+}

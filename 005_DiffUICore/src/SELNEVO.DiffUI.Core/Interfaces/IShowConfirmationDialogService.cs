@@ -1,0 +1,7 @@
+namespace SELNEVO.DiffUI.Core.Interfaces
+{
+    public interface IShowConfirmationDialogService
+    {
+        bool ShowConfirmationDialog(string title, string message);
+    }
+}
