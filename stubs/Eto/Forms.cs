@@ -137,8 +137,6 @@ namespace Eto.Forms
     {
         private ICommand _command;
 
-        public event EventHandler<EventArgs> Click;
-
         public string Text { get; set; }
 
         // Runs on a click; the button is enabled while the command can execute.
@@ -172,7 +170,6 @@ namespace Eto.Forms
             {
                 return;
             }
-            Click?.Invoke(this, EventArgs.Empty);
             _command?.Execute(null);
         }
     }
