@@ -1,4 +1,4 @@
-// Stand-in for McNeel's RhinoCommon (host program, not available here): Rhino.UI; a message box returns ShowMessageResult.Cancel at once (no user to answer it).
+// Stand-in for McNeel's RhinoCommon (host program, not available here): Rhino.UI; a message box returns ShowMessageResult.Cancel at once (no user to answer it) unless a test answers it through Dialogs.Answer.
 using Eto.Forms;
 
 namespace Rhino.UI
@@ -25,9 +25,12 @@ namespace Rhino.UI
 
     public static class Dialogs
     {
+        // Stand-in only: answers message boxes (message, title -> result) in place of the user.
+        public static Func<string, string, ShowMessageResult> Answer { get; set; }
+
         public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
         {
-            return ShowMessageResult.Cancel;
+            return Answer?.Invoke(message, title) ?? ShowMessageResult.Cancel;
         }
     }
 

@@ -25,7 +25,7 @@ namespace BranchHopper.Tests
         });
 
         /// <summary>Acts as the user on each dialog of type T that is shown modally while run runs.</summary>
-        private static void AsUser<T>(Action<T> act, Action run) where T : Dialog
+        internal static void AsUser<T>(Action<T> act, Action run) where T : Dialog
         {
             EventHandler user = (s, e) => { if (s is T dialog) act(dialog); };
             Dialog.ShowingModal += user;

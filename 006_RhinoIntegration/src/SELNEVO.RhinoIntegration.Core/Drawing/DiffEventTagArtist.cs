@@ -5,7 +5,6 @@ using System.Linq;
 using Grasshopper;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.GUI.Canvas.TagArtists;
-using Grasshopper.GUI.HTML;
 using Grasshopper.Kernel;
 using GHGit.Core.Data;
 using GHGit.Core.Data.Graph;
@@ -15,6 +14,7 @@ using SELNEVO.DiffUI.Core.Models;
 using Rhino;
 using SELNEVO.DiffUI.Core.ViewModels;
 using SELNEVO.RhinoIntegration.Core.Extensions;
+using Pens = SELNEVO.DiffUI.Core.DiffEventsOverlay.Utils.Pens;
 
 namespace SELNEVO.RhinoIntegration.Core.Drawing
 {
@@ -76,7 +76,7 @@ namespace SELNEVO.RhinoIntegration.Core.Drawing
                         break;
                 }
             }
-            foreach (var de in _model.WorkingCopyChanges.GetDiffEvents().OfType<ConnectionRemovedDiffEvent>().Where(e => IsConnectionBetweenComponents(e, _model.WorkingCopyChanges.Before)))
+            foreach (var de in _model.WorkingCopyChanges.GetDiffEvents().OfType<ConnectionRemovedDiffEvent>().Where(e => uiSettingsViewModel.ShowRemovedConnection && IsConnectionBetweenComponents(e, _model.WorkingCopyChanges.Before)))
             {
                 PaintConnectionRemoved(de, canvas, channel);
             }
@@ -94,8 +94,8 @@ namespace SELNEVO.RhinoIntegration.Core.Drawing
         {
             return node.GetNodeType(out var paramNode, out var componentNode) switch
             {
-                NodeType.Component => componentNode.Component.Pivot,
-                NodeType.Parameter => paramNode.Param.Pivot,
+                NodeType.ComponentNode => componentNode.Component.Pivot,
+                NodeType.ParamNode => paramNode.Param.Pivot,
                 _ => throw new ArgumentException("Invalid node!")
             };
         }

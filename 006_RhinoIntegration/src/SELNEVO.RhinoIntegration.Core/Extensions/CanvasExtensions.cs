@@ -7,7 +7,6 @@ using GHGit.Core.Data.Graph;
 using GHGit.Core.Diff.Events;
 using Rhino;
 using Rhino.Geometry;
-using SELNEVO.DiffUI.Core.Converters;
 using SELNEVO.DiffUI.Core.Models;
 
 namespace SELNEVO.RhinoIntegration.Core.Extensions;

@@ -1,5 +1,4 @@
 using System.Drawing;
-using Rhino.Display;
 using Rhino.Geometry;
 using SELNEVO.DiffUI.Core.Data;
 

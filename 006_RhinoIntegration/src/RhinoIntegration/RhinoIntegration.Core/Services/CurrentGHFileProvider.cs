@@ -9,7 +9,6 @@ using System.IO;
 using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.Changing;
 using SELNEVO.IO.Hopper.FileIO;
 using SELNEVO.IO.Hopper.Data;
-using SELNEVO.GitIntegration.Metadata;
 using SELNEVO.RhinoIntegration.Core.Extensions;
 
 namespace SELNEVO.RhinoIntegration.Core.Services

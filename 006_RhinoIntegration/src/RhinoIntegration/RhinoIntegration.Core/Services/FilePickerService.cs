@@ -6,10 +6,10 @@ namespace SELNEVO.RhinoIntegration.Core.Services
 {
     public class FilePickerService : IFilePickerService
     {
-        public bool PickFile(string filter, out string filePath)
+        public bool PickFile(string filter, out string filePath, FilePickMode mode)
         {
             filePath = null;
-            var dlg = new SaveFileDialog();
+            FileDialog dlg = mode == FilePickMode.Open ? new OpenFileDialog() : new SaveFileDialog();
             dlg.Filters.Add(filter);
             if (dlg.ShowDialog(RhinoEtoApp.MainWindow) == DialogResult.Ok)
             {

@@ -10,7 +10,7 @@ namespace SELNEVO.RhinoIntegration.Core.Services
 {
     public class RhinoPluginUpdateService : IUpdateService
     {
-        private string versionFileUrl = "https://version.updates.example/version.txt";
+        private string versionFileUrl = Environment.GetEnvironmentVariable("BRANCHHOPPER_VERSION_URL") ?? "https://version.updates.example/version.txt";
         private Dictionary<string, string> versionInfo;
         private bool loaded;
         private readonly ILogger<RhinoPluginUpdateService> _logger;

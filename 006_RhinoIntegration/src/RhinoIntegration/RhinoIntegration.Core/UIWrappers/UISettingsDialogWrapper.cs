@@ -1,4 +1,5 @@
 using Eto.Drawing;
+using Eto.Forms;
 using SELNEVO.DiffUI.EtoCore.Views;
 using SELNEVO.DiffUI.Core.Data;
 using Grasshopper;

@@ -116,6 +116,7 @@ public class GrasshopperState
     private void UnregisterDocumentServerEvents()
     {
         Instances.DocumentServer.DocumentAdded -= DocumentServer_DocumentAdded;
+        Instances.DocumentServer.DocumentRemoved -= DocumentServer_DocumentRemoved;
     }
 
     private void DocumentServer_DocumentRemoved(GH_DocumentServer sender, GH_Document doc)

@@ -29,5 +29,13 @@ namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.UserInterface
             var locY = (editor.Height - canvasHeight) * dpiScaleFactor - INFOBAR_HEIGHT;
             return new VPPoint2i((int)locX, (int)locY);
         }
+
+        internal static VPPoint2i CalculateDockLocation(UIWrappers.CanvasPanelDockPosition dockPosition, int panelWidth)
+        {
+            var editorLocation = Instances.DocumentEditor.Location;
+            var dpiScaleFactor = CalculateDpiScaleFactor();
+            var translation = CalculateRightDockLocationTranslation(panelWidth);
+            return new VPPoint2i((int)(editorLocation.X * dpiScaleFactor) + translation.X, (int)(editorLocation.Y * dpiScaleFactor) + translation.Y);
+        }
     }
 }

@@ -1,0 +1,7 @@
+namespace SELNEVO.RhinoIntegration.Core.UIWrappers
+{
+    public interface IToolbarButtonFactory
+    {
+        void CreateButton();
+    }
+}

@@ -1,0 +1,8 @@
+namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.Observing;
+
+public enum DocumentModificationKind
+{
+    ContentChanged,
+    Saved,
+    SavedWithNewName
+}
