@@ -108,6 +108,16 @@ namespace BranchHopper.Tests
             return done();
         }
 
+        /// <summary>The canvas painted into a bitmap, its tag artists included, at zoom 1 from the origin.</summary>
+        internal static Bitmap Paint()
+        {
+            var canvas = Instances.ActiveCanvas;
+            (canvas.Viewport.Zoom, canvas.Viewport.Target) = (1, PointF.Empty);
+            var bitmap = new Bitmap(canvas.Width, canvas.Height);
+            canvas.DrawToBitmap(bitmap, new Rectangle(0, 0, canvas.Width, canvas.Height));
+            return bitmap;
+        }
+
         internal static int Changes(this ActiveVPFileModel model) => model.WorkingCopyChanges?.GetRootNodes().Count() ?? -1;
 
         internal static bool Has(this GH_Document doc, Guid id) => doc.Objects.Any(o => o.InstanceGuid == id);
@@ -223,15 +233,15 @@ namespace BranchHopper.Tests
     [Collection("Grasshopper")]
     public class GrasshopperUITests
     {
-        private static readonly Color Background = Color.FromArgb(212, 208, 200);
+        internal static readonly Color Background = Color.FromArgb(212, 208, 200);
 
-        private static ToolStripMenuItem Menu(string header) =>
+        internal static ToolStripMenuItem Menu(string header) =>
             Instances.DocumentEditor.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == header);
 
-        private static ToolStripMenuItem Item(string header, string item) => Menu(header).DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == item);
+        internal static ToolStripMenuItem Item(string header, string item) => Menu(header).DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == item);
 
         /// <summary>The user opens the menu and clicks the item.</summary>
-        private static void Click(string header, string item)
+        internal static void Click(string header, string item)
         {
             Menu(header).ShowDropDown();
             Item(header, item).PerformClick();
@@ -280,24 +290,16 @@ namespace BranchHopper.Tests
             var overlays = new GrasshopperOverlayManager(new GrasshopperCanvasObserver());
             var artist = new DiffEventTagArtist(model, settings);
             var canvas = Instances.ActiveCanvas;
-            (canvas.Viewport.Zoom, canvas.Viewport.Target) = (1, PointF.Empty);
-            Bitmap Paint()
-            {
-                var bitmap = new Bitmap(canvas.Width, canvas.Height);
-                canvas.DrawToBitmap(bitmap, new Rectangle(0, 0, canvas.Width, canvas.Height));
-                return bitmap;
-            }
-
             overlays.AddOverlay(artist);
             try
             {
-                var painted = Paint();
+                var painted = Gh.Paint();
                 // added Extra, removed Negative, moved Addition (where it was), removed wire Panel -> Addition
                 Assert.All(new[] { (330, 170), (330, 70), (105, 70), (64, 120) }, p => Assert.NotEqual(Background.ToArgb(), painted.GetPixel(p.Item1, p.Item2).ToArgb()));
                 settings.ShowAdded = false;
-                Assert.Equal(Background.ToArgb(), Paint().GetPixel(330, 170).ToArgb());
+                Assert.Equal(Background.ToArgb(), Gh.Paint().GetPixel(330, 170).ToArgb());
                 settings.ShowAll = false;
-                var hidden = Paint();
+                var hidden = Gh.Paint();
                 Assert.Equal(0, Enumerable.Range(0, 400 * 250).Count(i => hidden.GetPixel(i % 400, i / 400).ToArgb() != Background.ToArgb()));
             }
             finally
@@ -345,7 +347,7 @@ namespace BranchHopper.Tests
 
             var overlay = services.GetRequiredService<UIOverlaySettingsViewModel>();
             new GrasshopperToolbarManager().CreateButton(new ToolbarToggleButtonFactory(overlay));
-            var toggle = (ToolStripButton)editor.Controls[0].Controls.OfType<ToolStrip>().Single().Items["toggleUIOverlay"];
+            var toggle = editor.Controls[0].Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Last(b => b.Name == "toggleUIOverlay");
             toggle.PerformClick();
             Assert.Equal((false, false), (overlay.ShowAll, toggle.Checked));
             Assert.False(services.GetRequiredService<ISettingsService>().LoadSettings().UIOverlaySettings.DisplayAdded);
