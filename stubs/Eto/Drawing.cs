@@ -68,12 +68,6 @@ namespace Eto.Drawing
     {
         public Icon(float scale, Bitmap bitmap)
         {
-            Scale = scale;
-            Bitmap = bitmap;
         }
-
-        public float Scale { get; }
-
-        public Bitmap Bitmap { get; }
     }
 }

@@ -46,10 +46,7 @@ namespace Rhino.UI
     {
         protected OptionsDialogPage(string englishPageTitle)
         {
-            EnglishPageTitle = englishPageTitle;
         }
-
-        public string EnglishPageTitle { get; }
 
         public virtual object PageControl => null;
 

@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using GH_IO.Serialization;
 using GHGit.Core.DataAccess;
-using GHGit.Core.Diff;
 using GHGit.Core.Diff.Events;
 using Grasshopper;
 using Grasshopper.Kernel;
@@ -18,6 +17,7 @@ using SELNEVO.DiffUI.Core.ViewModels;
 using SELNEVO.DiffUI.EtoCore.Custom;
 using SELNEVO.DiffUI.EtoCore.Views;
 using SELNEVO.RhinoIntegration.Core.Drawing;
+using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction;
 using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.Changing;
 using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.Observing;
 using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.UserInterface;
@@ -70,11 +70,7 @@ namespace BranchHopper.Tests
         }
 
         /// <summary>The plug-in's services, with the Grasshopper ones injected as the plug-in start does.</summary>
-        internal static ServiceProvider Services() => new ServicesContainer(services => services
-                .AddSingleton(State.CreateProvider())
-                .AddSingleton(State.CreateExternallyOpenedVPFile())
-                .AddSingleton<IDiffTreeTaskManager, DiffTreeTaskManager>())
-            .GetServices().BuildServiceProvider();
+        internal static ServiceProvider Services() => BranchHopperPlugIn.CreateServices(State);
 
         /// <summary>Opens sample.gh of a new repository as the active document.</summary>
         internal static GH_Document Open(out string path)

@@ -1,5 +1,4 @@
 using Eto.Forms;
-using GHGit.Core.DataAccess;
 using Microsoft.Extensions.Logging.Abstractions;
 using SELNEVO.DiffUI.Core.Interfaces;
 using SELNEVO.DiffUI.Core.Models;

@@ -68,17 +68,22 @@ namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction
         }
 
         /// <summary>
+        /// The services of the plug-in, with those of Grasshopper's open documents injected.
+        /// </summary>
+        public static ServiceProvider CreateServices(GrasshopperState state) => new ServicesContainer(s => s
+                .AddSingleton(state.CreateProvider())
+                .AddSingleton(state.CreateExternallyOpenedVPFile())
+                .AddSingleton<IDiffTreeTaskManager, DiffTreeTaskManager>())
+            .GetServices().BuildServiceProvider();
+
+        /// <summary>
         /// Joins the parts into Grasshopper: the state of its documents, the services, the docked sidebar, the menu-bound
         /// dialogs, the overlay and the toolbar toggle. Reachable on its own, behind the checks, for tests and tries.
         /// </summary>
         public static IServiceProvider LoadBehindChecks()
         {
             var state = new GrasshopperState(new GrasshopperDocumentsUnsavedChangesCollection());
-            var services = new ServicesContainer(s => s
-                    .AddSingleton(state.CreateProvider())
-                    .AddSingleton(state.CreateExternallyOpenedVPFile())
-                    .AddSingleton<IDiffTreeTaskManager, DiffTreeTaskManager>())
-                .GetServices().BuildServiceProvider();
+            var services = CreateServices(state);
 
             var activeFile = services.GetRequiredService<ActiveVPFileModel>();
             activeFile.ActiveFileLocation = state.ActiveDocLocation;
