@@ -58,6 +58,10 @@ namespace BranchHopper.Tests
             manager.StateChanged += (s, e) => states++;
 
             var jobId = manager.AddCompareJob(Guid.NewGuid(), before, after);
+            while (manager.IsRunning)
+            {
+                Thread.Sleep(10);
+            }
             var fromManager = manager.GetCurrentResultAsync(jobId).Result;
             var fromAsync = DiffTreeFactory.CreateDiffAsync(before, after, CancellationToken.None).Result;
 

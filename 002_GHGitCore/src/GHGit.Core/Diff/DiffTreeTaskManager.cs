@@ -45,20 +45,6 @@ namespace GHGit.Core.Diff
 
                 _currentJob = job;
 
-                task.ContinueWith(
-                    _ =>
-                    {
-                        lock (_sync)
-                        {
-                            if (_currentJob is not null && _currentJob.Id == job.Id)
-                            {
-                                _currentJob = null;
-                            }
-                        }
-                    },
-                    TaskScheduler.Default
-                );
-
                 HandleStateChange();
                 return job.Id;
             }
