@@ -7,7 +7,6 @@
 //   value  : fixed-size fields per type; string = present flag (byte) + string; byte[], double[] and
 //            bitmap (PNG bytes) = length (int32, -1 for null) + data; DateTime = ticks (int64) + kind (byte);
 //            decimal = its four int32 bits; Color = ARGB (int32); Guid = 16 bytes.
-//   the bytes must end right after the root chunk.
 
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -21,8 +20,6 @@ namespace GH_IO.Serialization
         private static readonly byte[] Magic = Encoding.ASCII.GetBytes("BHGHIO");
 
         private const byte FormatVersion = 1;
-
-        private const int MaxDepth = 512;
 
         internal static byte[] Write(GH_Chunk root)
         {
@@ -43,47 +40,20 @@ namespace GH_IO.Serialization
             }
         }
 
-        /// <summary>False for bytes that are not (complete, valid) data of our format.</summary>
+        /// <summary>False for bytes that are not data of our format.</summary>
         internal static bool TryRead(byte[] bytes, out GH_Chunk root)
         {
             root = null;
-            if (bytes == null || bytes.Length < Magic.Length + 2)
-            {
-                return false;
-            }
-
-            for (var i = 0; i < Magic.Length; i++)
-            {
-                if (bytes[i] != Magic[i])
-                {
-                    return false;
-                }
-            }
-
             try
             {
-                using (var stream = new MemoryStream(bytes, false))
-                using (var reader = new BinaryReader(stream, Encoding.UTF8))
+                using (var reader = new BinaryReader(new MemoryStream(bytes, false), Encoding.UTF8))
                 {
-                    reader.ReadBytes(Magic.Length);
-                    if (reader.ReadByte() != FormatVersion)
+                    if (!reader.ReadBytes(Magic.Length).SequenceEqual(Magic) || reader.ReadByte() != FormatVersion)
                     {
                         return false;
                     }
 
-                    var hasRoot = reader.ReadByte();
-                    if (hasRoot > 1)
-                    {
-                        return false;
-                    }
-
-                    var chunk = hasRoot == 1 ? ReadChunk(reader, 0) : null;
-                    if (stream.Position != stream.Length)
-                    {
-                        return false;
-                    }
-
-                    root = chunk;
+                    root = reader.ReadBoolean() ? ReadChunk(reader) : null;
                     return true;
                 }
             }
@@ -304,53 +274,26 @@ namespace GH_IO.Serialization
 
         #region Reading
 
-        private static GH_Chunk ReadChunk(BinaryReader reader, int depth)
+        private static GH_Chunk ReadChunk(BinaryReader reader)
         {
-            if (depth > MaxDepth)
-            {
-                throw new InvalidDataException("Chunks nested too deeply.");
-            }
+            var chunk = new GH_LooseChunk(reader.ReadString(), reader.ReadInt32());
 
-            var chunk = new GH_LooseChunk(reader.ReadString(), ReadIndex(reader));
-
-            var itemCount = ReadCount(reader);
+            var itemCount = reader.ReadInt32();
             for (var i = 0; i < itemCount; i++)
             {
                 var name = reader.ReadString();
-                var index = ReadIndex(reader);
+                var index = reader.ReadInt32();
                 var type = (GH_Types)reader.ReadByte();
                 chunk.Items.Add(new GH_Item(name, index, type, ReadValue(reader, type)));
             }
 
-            var chunkCount = ReadCount(reader);
+            var chunkCount = reader.ReadInt32();
             for (var i = 0; i < chunkCount; i++)
             {
-                chunk.AddChunk(ReadChunk(reader, depth + 1));
+                chunk.AddChunk(ReadChunk(reader));
             }
 
             return chunk;
-        }
-
-        private static int ReadIndex(BinaryReader reader)
-        {
-            var index = reader.ReadInt32();
-            if (index < -1)
-            {
-                throw new InvalidDataException("Invalid index.");
-            }
-
-            return index;
-        }
-
-        private static int ReadCount(BinaryReader reader)
-        {
-            var count = reader.ReadInt32();
-            if (count < 0 || count > reader.BaseStream.Length - reader.BaseStream.Position)
-            {
-                throw new InvalidDataException("Invalid count.");
-            }
-
-            return count;
         }
 
         private static object ReadValue(BinaryReader r, GH_Types type)
@@ -358,7 +301,7 @@ namespace GH_IO.Serialization
             switch (type)
             {
                 case GH_Types.gh_bool:
-                    return ReadFlag(r);
+                    return r.ReadBoolean();
                 case GH_Types.gh_byte:
                     return r.ReadByte();
                 case GH_Types.gh_int32:
@@ -372,17 +315,11 @@ namespace GH_IO.Serialization
                 case GH_Types.gh_decimal:
                     return new decimal(new[] { r.ReadInt32(), r.ReadInt32(), r.ReadInt32(), r.ReadInt32() });
                 case GH_Types.gh_date:
-                    var ticks = r.ReadInt64();
-                    var kind = r.ReadByte();
-                    if (kind > (byte)DateTimeKind.Local)
-                    {
-                        throw new InvalidDataException("Invalid DateTimeKind.");
-                    }
-                    return new DateTime(ticks, (DateTimeKind)kind);
+                    return new DateTime(r.ReadInt64(), (DateTimeKind)r.ReadByte());
                 case GH_Types.gh_guid:
-                    return new Guid(ReadExactly(r, 16));
+                    return new Guid(r.ReadBytes(16));
                 case GH_Types.gh_string:
-                    return ReadFlag(r) ? r.ReadString() : null;
+                    return r.ReadBoolean() ? r.ReadString() : null;
                 case GH_Types.gh_byte_array:
                     return ReadBytes(r);
                 case GH_Types.gh_double_array:
@@ -390,10 +327,6 @@ namespace GH_IO.Serialization
                     if (length == -1)
                     {
                         return null;
-                    }
-                    if (length < 0 || length > (r.BaseStream.Length - r.BaseStream.Position) / 8)
-                    {
-                        throw new InvalidDataException("Invalid array length.");
                     }
                     var doubles = new double[length];
                     for (var i = 0; i < length; i++)
@@ -440,42 +373,10 @@ namespace GH_IO.Serialization
             }
         }
 
-        private static bool ReadFlag(BinaryReader r)
-        {
-            var flag = r.ReadByte();
-            if (flag > 1)
-            {
-                throw new InvalidDataException("Invalid flag.");
-            }
-
-            return flag == 1;
-        }
-
         private static byte[] ReadBytes(BinaryReader r)
         {
             var length = r.ReadInt32();
-            if (length == -1)
-            {
-                return null;
-            }
-
-            if (length < 0 || length > r.BaseStream.Length - r.BaseStream.Position)
-            {
-                throw new InvalidDataException("Invalid array length.");
-            }
-
-            return ReadExactly(r, length);
-        }
-
-        private static byte[] ReadExactly(BinaryReader r, int count)
-        {
-            var bytes = r.ReadBytes(count);
-            if (bytes.Length != count)
-            {
-                throw new EndOfStreamException();
-            }
-
-            return bytes;
+            return length == -1 ? null : r.ReadBytes(length);
         }
 
         private static GH_Point3D ReadPoint3D(BinaryReader r) => new GH_Point3D(r.ReadDouble(), r.ReadDouble(), r.ReadDouble());
