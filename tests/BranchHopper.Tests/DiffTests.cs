@@ -2,6 +2,7 @@ using GHGit.Core.Diff;
 using GHGit.Core.Diff.Events;
 using GHGit.Core.Diff.Tree;
 using SELNEVO.IO.Hopper.Data;
+using SELNEVO.IO.Hopper.FileIO;
 using Xunit;
 
 namespace BranchHopper.Tests
@@ -72,21 +73,36 @@ namespace BranchHopper.Tests
             Assert.Equal(2, states);
         }
 
+        internal static GH_VPArchive WrittenAndRead(GH_VPArchive archive)
+        {
+            var path = Path.Combine(Sample.TempFolder(), "patched.gh");
+            Assert.True(new GHWriter().TryWrite(archive, path));
+            Assert.True(new GHReader().TryReadFile(path, out var read));
+            return (GH_VPArchive)read;
+        }
+
         [Fact]
         public void PatchBringsBeforeToAfterAndLeavesRemovedEventsOut()
         {
-            var after = FileIOTests.Read(Edited());
+            var edited = Edited();
+            edited.SliderMax = 20;
+            var after = FileIOTests.Read(edited);
             var before = Before;
             Assert.True(new TreePatch(DiffTreeFactory.CreateDiff(before, after), before.Graph).TryPatch());
-            Assert.Empty(DiffEventFactory.CreateDiffEventStream(before, after));
+            Assert.Empty(DiffEventFactory.CreateDiffEventStream(WrittenAndRead(before), after));
 
-            var undone = Before;
-            var tree = DiffTreeFactory.CreateDiff(undone, after);
-            Assert.True(tree.Remove(tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentMoved)));
-            Assert.True(new TreePatch(tree, undone.Graph).TryPatch());
-            var left = DiffTreeFactory.CreateDiff(undone, after);
-            Assert.Equal(DiffEventType.ComponentMoved, left.GetRootNodes().Single().EventType);
-            Assert.Equal(3, left.GetDependentCount(left.GetRootNodes().Single()));
+            foreach (var change in new[] { "ComponentMoved Addition", "ConnectionRemoved Panel -> Addition", "ComponentRemoved Negative", "ScriptingComponentScriptChanged Python Script 'Script changed'" })
+            {
+                var undone = Before;
+                var tree = DiffTreeFactory.CreateDiff(undone, after);
+                var root = tree.GetRootNodes().Single(e => Describe(e, tree) == change);
+                var dependents = tree.GetDependentCount(root);
+                Assert.True(tree.Remove(root));
+                Assert.True(new TreePatch(tree, undone.Graph).TryPatch());
+                var left = DiffTreeFactory.CreateDiff(WrittenAndRead(undone), after);
+                Assert.Equal(change, Describe(left.GetRootNodes().Single(), left));
+                Assert.Equal(dependents, left.GetDependentCount(left.GetRootNodes().Single()));
+            }
         }
 
         [Fact]

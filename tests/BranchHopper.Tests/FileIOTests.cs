@@ -49,7 +49,7 @@ namespace BranchHopper.Tests
         [Fact]
         public void WritesBackToTheSameGraph()
         {
-            var archive = Read(new Sample());
+            var archive = Read(new Sample { PanelFirstIntoA = true });
             var folder = Sample.TempFolder();
             var writer = new GHWriter();
             var stream = new MemoryStream();
@@ -68,6 +68,7 @@ namespace BranchHopper.Tests
                 Assert.Equal(archive.Graph.GetIds().OrderBy(i => i), copy.Graph.GetIds().OrderBy(i => i));
             }
             Assert.Equal("A = x;", ((V8ScriptingComponent)((ComponentNode)fromFile.Graph[Sample.Cs]).Component).Script.Text);
+            Assert.Equal(new[] { Sample.Panel, Sample.Slider }, fromFile.Graph.GetIncomingNodes(Sample.AddA).Select(n => n.Id));
             Assert.Equal("Overview", ((GH_VPArchive)fromFile).NamedViews.Single().Name);
         }
     }

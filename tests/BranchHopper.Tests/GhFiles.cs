@@ -19,6 +19,8 @@ namespace BranchHopper.Tests
             CSharpType = new("b6ba1144-02d6-4a2d-b53c-ec62e290eeb7");
 
         public double SliderValue = 5;
+        public double SliderMax = 10;
+        public bool PanelFirstIntoA;
         public float AddX = 100;
         public bool WithNegative = true;
         public bool WithExtra;
@@ -150,14 +152,14 @@ namespace BranchHopper.Tests
             var sliderData = Child(slider, "Slider");
             sliderData.SetDouble("Value", -1, SliderValue);
             sliderData.SetDouble("Min", -1, 0);
-            sliderData.SetDouble("Max", -1, 10);
+            sliderData.SetDouble("Max", -1, SliderMax);
 
             var panel = Object(objects, ref count, PanelType, Panel, "Panel", 0, 100);
             panel.SetString("UserText", -1, "2");
             Child(panel, "PanelProperties").SetBoolean("Multiline", -1, true);
 
             var add = Object(objects, ref count, AdditionType, Add, "Addition", AddX, 50);
-            Param(add, "param_input", 0, AddA, "A", AddX, 55, Slider);
+            Param(add, "param_input", 0, AddA, "A", AddX, 55, PanelFirstIntoA ? new[] { Panel, Slider } : new[] { Slider });
             Param(add, "param_input", 1, AddB, "B", AddX, 75, WirePanelToAdd ? new[] { Panel } : new Guid[0]);
             Param(add, "param_output", 0, AddR, "Result", AddX + 50, 65);
 

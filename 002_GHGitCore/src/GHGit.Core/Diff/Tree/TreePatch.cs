@@ -145,7 +145,7 @@ namespace GHGit.Core.Diff.Tree
 
                 foreach (var type in toBeSkippedEvents)
                 {
-                    if (type == DiffEventType.ConnectionAdded || type == DiffEventType.ConnectionRemoved) continue;
+                    if (type == DiffEventType.ConnectionAdded || type == DiffEventType.ConnectionRemoved || type == DiffEventType.DataChanged) continue;
 
                     var skippedEvents = diffEventsGrouped[type].Skip(1);
 

@@ -48,7 +48,18 @@ namespace GHGit.Core.Data.Graph
 
         public IEnumerable<Node> GetIncomingNodes(Node node) => GetIncomingNodes(node.Id);
 
-        public IEnumerable<Node> GetIncomingNodes(Guid id) => _nodes.Values.Where(n => n.GetChildren().Any(c => c.Id == id));
+        /// <summary>
+        /// The nodes that point to a node; the sources of a param come in its wire order (its Source list), unlisted ones last.
+        /// </summary>
+        public IEnumerable<Node> GetIncomingNodes(Guid id) => _nodes.Values.Where(n => n.GetChildren().Any(c => c.Id == id))
+            .OrderBy(n => GetWireIndex(id, n.Id));
+
+        private int GetWireIndex(Guid id, Guid source)
+        {
+            var wire = ((TryGetNode(id, out var node) ? node : null) as ParamNode)?.Param.Data
+                .FirstOrDefault(d => d.Key.StartsWith("Source[") && Equals(d.Value, source)).Key;
+            return wire == null ? int.MaxValue : int.Parse(wire.Substring("Source[".Length).TrimEnd(']'));
+        }
 
         public IEnumerable<Node> GetOutgoingNodes(Node node) => GetOutgoingNodes(node.Id);
 
@@ -154,8 +165,43 @@ namespace GHGit.Core.Data.Graph
                         break;
                     case ScriptingComponentScriptChangedEvent script when GetObject(script.ParentId) is ScriptingComponentObjectBase scripting:
                         scripting.Text = script.After?.Text;
+                        foreach (var key in scripting.Data.Keys.Where(k => k == "CodeInput[-1]" || k == "ScriptSource[-1]").ToList())
+                        {
+                            scripting.Data[key] = scripting.Text;
+                        }
                         break;
                 }
+            }
+
+            UpdateStoredValues();
+        }
+
+        /// <summary>
+        /// Brings the values that a file stores beside the graph in line with it, as reading the written file gives them:
+        /// the wires of each input param and the order of the free nodes.
+        /// </summary>
+        private void UpdateStoredValues()
+        {
+            foreach (var input in _nodes.Values.OfType<ParamNode>().Where(p => p.IsInput && p.Param.Data.ContainsKey("SourceCount[-1]")))
+            {
+                var sources = GetIncomingNodes(input).Select(n => n.Id).ToList();
+                foreach (var key in input.Param.Data.Keys.Where(k => k.StartsWith("Source[")).ToList())
+                {
+                    input.Param.Data.Remove(key);
+                }
+
+                for (var i = 0; i < sources.Count; i++)
+                {
+                    input.Param.Data[$"Source[{i}]"] = sources[i];
+                }
+
+                input.Param.Data["SourceCount[-1]"] = sources.Count;
+            }
+
+            var index = 0;
+            foreach (var free in GetFreeNodes().Select(n => GetObject(n.Id)).OrderBy(o => o.FileIndex).ToList())
+            {
+                free.FileIndex = index++;
             }
         }
 
