@@ -130,8 +130,11 @@ namespace BranchHopper.Tests
             theirs.StageChanges();
             var pushed = theirs.CommitChanges("theirs", User, Mail);
             theirs.Push();
+            Assert.True(theirs.TryCreateBranch("new", "master", false) && theirs.TrySwitchBranch("new"));
+            theirs.Push();
             using (var git = new Repository(remote))
             {
+                Assert.Equal(pushed, git.Branches["new"].Tip.Sha);
                 git.CreateBranch("feature", git.Head.Tip);
             }
 
@@ -159,6 +162,7 @@ namespace BranchHopper.Tests
             repo.CommitChanges("their edit", User, Mail);
             Assert.True(repo.TrySwitchBranch("master"));
             new Sample { AddX = 150 }.Save(file);
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "ours");
             repo.StageChanges();
             repo.CommitChanges("our edit", User, Mail);
 
@@ -170,6 +174,19 @@ namespace BranchHopper.Tests
             }
             Assert.True(new SELNEVO.IO.Hopper.FileIO.GHReader().TryReadFile(file, out var merged));
             Assert.Empty(DiffEventFactory.CreateDiffEventStream(merged, FileIOTests.Read(new Sample { AddX = 150, SliderValue = 8, NumberValue = 3 })));
+            Assert.Equal("ours", File.ReadAllText(Path.Combine(folder, "notes.txt")));
+
+            // a clean merge: the branches changed different files
+            Assert.True(repo.TrySwitchBranch("theirs"));
+            new Sample { WithExtra = true }.Save(Path.Combine(folder, "plot.gh"));
+            repo.StageChanges();
+            repo.CommitChanges("their plot", User, Mail);
+            Assert.True(repo.TrySwitchBranch("master"));
+            File.WriteAllText(Path.Combine(folder, "readme.md"), "ours");
+            repo.StageChanges();
+            repo.CommitChanges("our readme", User, Mail);
+            Assert.True(repo.TryMerge("master", "theirs", User, Mail));
+            Assert.True(File.Exists(Path.Combine(folder, "plot.gh")));
         }
 
         private class UserInfo : IUserInfoService

@@ -427,7 +427,7 @@ namespace SELNEVO.GitIntegration.Data
         using (var repo = new Repository(_path))
         {
           var branch = repo.Branches.Where(b => b.FriendlyName == CurrentBranch).Single();
-          repo.Network.Push(branch);
+          repo.Network.Push(repo.Branches.Update(branch, b => b.Remote = "origin", b => b.UpstreamBranch = branch.CanonicalName));
         }
       }
       public static bool TryClone(string remoteUrl, string localDirectory, out VPRepository repo)
@@ -469,6 +469,7 @@ namespace SELNEVO.GitIntegration.Data
             if (receiving == null || merged == null) return false;
             Commands.Checkout(repo, receiving);
             var result = repo.Merge(merged, signature);
+            if (result.Status != MergeStatus.Conflicts) return true;
             if (result.Status == MergeStatus.Conflicts)
             {
               //Not fastforwaring 
@@ -493,7 +494,7 @@ namespace SELNEVO.GitIntegration.Data
                 changedTrees2.Add(addTree.Path, addTree);
               }
 
-              foreach (var filename in changedTrees1.Keys)
+              foreach (var filename in changedTrees1.Keys.Where(changedTrees2.ContainsKey))
               {
                 var change1 = GetChanges(repo, changedTrees1[filename], out TreePatch patch1,
                   out GH_VPArchive archive);
