@@ -274,6 +274,12 @@ namespace BranchHopper.Tests
             files.OpenFolderCommand.Execute(null);
             Assert.Equal((folder, host.Folder), (host.InitialPath, files.Root.Path));
             Assert.Same(files.Root, files.SelectedItem);
+
+            var empty = new FileTreeViewModel("");
+            empty.RegisterService((IFolderPickerService)host);
+            empty.OpenFolderCommand.Execute(null);
+            Assert.Null(host.InitialPath);
+            Assert.Equal(new[] { host.Folder }, empty.Items.Select(i => i.Path));
         }
 
         [Fact]

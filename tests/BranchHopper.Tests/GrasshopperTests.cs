@@ -247,9 +247,9 @@ namespace BranchHopper.Tests
         [Fact]
         public void TheSidebarListsComparesExportsUndoesTheSelectedChangeAndRestores() => Gh.Run(() =>
         {
-            using var services = Gh.Services();
             var doc = Gh.Open(out _);
-            var model = services.Model();
+            var services = BranchHopperPlugIn.LoadBehindChecks();
+            services.GetRequiredService<UIOverlaySettingsViewModel>().ShowAll = false; // its overlay stays on the canvas
             var sidebar = services.GetRequiredService<GhSidebarEtoViewModel>();
             Assert.Equal("first", sidebar.Versions.Single().Name);
             Gh.Edit(doc, DiffTests.Edited());
@@ -265,12 +265,16 @@ namespace BranchHopper.Tests
             tree.RemoveSelectedDiffEventCommand.Execute(null);
             Assert.False(Instances.ActiveCanvas.Document.Has(Sample.Extra));
             Assert.Equal(7, sidebar.DiffTree.ViewModel.DiffEvents.Count);
+            Assert.Equal("first", sidebar.Versions.Single().Name);
+            Gh.Edit(Instances.ActiveCanvas.Document, DiffTests.Edited());
+            Assert.True(Gh.Until(() => sidebar.DiffTree.ViewModel.DiffEvents.Count == 8));
 
             Dialogs.Answer = (message, title) => ShowMessageResult.OK;
             try { sidebar.RestoreVersionCommand.Execute(null); }
             finally { Dialogs.Answer = null; }
             Assert.True(Instances.ActiveCanvas.Document.Has(Sample.Neg));
             Assert.Empty(sidebar.DiffTree.ViewModel.DiffEvents);
+            Assert.Equal("first", sidebar.Versions.Single().Name);
         });
 
         [Fact]

@@ -66,7 +66,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             if (_folderPickerService == null)
                 return;
 
-            if (!_folderPickerService.PickFolder(out string absPath, Root.Path))
+            if (!_folderPickerService.PickFolder(out string absPath, Root?.Path))
                 return;
 
             var rootViewModel = new FileTreeViewModel(absPath);

@@ -43,6 +43,7 @@ public static class GrasshopperFileRepository
     {
         if (oldDoc == null || newDoc == null) return false;
         
+        newDoc.FilePath = oldDoc.FilePath;
         var beforeCount = Instances.DocumentServer.DocumentCount;
         Instances.DocumentServer.AddDocument(newDoc);
         var afterCount = Instances.DocumentServer.DocumentCount;
@@ -52,7 +53,6 @@ public static class GrasshopperFileRepository
         if (makeActive) 
             Instances.DocumentServer.PromoteDocument(newDoc);
         
-        newDoc.FilePath = oldDoc.FilePath;
         Instances.DocumentServer.RemoveDocument(oldDoc);
         return true;
     }
