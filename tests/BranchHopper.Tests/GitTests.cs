@@ -157,11 +157,11 @@ namespace BranchHopper.Tests
             var repo = NewRepository(out var folder);
             var file = Path.Combine(folder, "sample.gh");
             Assert.True(repo.TryCreateBranch("theirs", "master", true));
-            new Sample { SliderValue = 8, NumberValue = 3 }.Save(file);
+            new Sample { SliderValue = 8, NumberValue = 3, WithExtra = true }.Save(file);
             repo.StageChanges();
             repo.CommitChanges("their edit", User, Mail);
             Assert.True(repo.TrySwitchBranch("master"));
-            new Sample { AddX = 150 }.Save(file);
+            new Sample { AddX = 150, WirePanelToAdd = false }.Save(file);
             File.WriteAllText(Path.Combine(folder, "notes.txt"), "ours");
             repo.StageChanges();
             repo.CommitChanges("our edit", User, Mail);
@@ -173,7 +173,7 @@ namespace BranchHopper.Tests
                 Assert.Equal(2, git.Head.Tip.Parents.Count());
             }
             Assert.True(new SELNEVO.IO.Hopper.FileIO.GHReader().TryReadFile(file, out var merged));
-            Assert.Empty(DiffEventFactory.CreateDiffEventStream(merged, FileIOTests.Read(new Sample { AddX = 150, SliderValue = 8, NumberValue = 3 })));
+            Assert.Empty(DiffEventFactory.CreateDiffEventStream(merged, FileIOTests.Read(new Sample { AddX = 150, WirePanelToAdd = false, SliderValue = 8, NumberValue = 3, WithExtra = true })));
             Assert.Equal("ours", File.ReadAllText(Path.Combine(folder, "notes.txt")));
 
             // a clean merge: the branches changed different files
