@@ -73,7 +73,7 @@ namespace BranchHopper.Tests
             Assert.Equal(2, states);
         }
 
-        internal static GH_VPArchive WrittenAndRead(GH_VPArchive archive)
+        private static GH_VPArchive WrittenAndRead(GH_VPArchive archive)
         {
             var path = Path.Combine(Sample.TempFolder(), "patched.gh");
             Assert.True(new GHWriter().TryWrite(archive, path));
