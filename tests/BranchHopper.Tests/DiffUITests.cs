@@ -185,10 +185,13 @@ namespace BranchHopper.Tests
             Assert.Contains(compared.Changes.OfType<ComponentAddedDiffEvent>(), e => e.After.Id == Sample.Extra);
 
             (host.Remote, host.Folder) = (GitTests.NewRemote(), Sample.TempFolder());
+            var changed = new List<string>();
+            sidebar.FileTree.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             sidebar.CloneRemoteRepoCommand.Execute(null);
             var clone = Path.Combine(host.Folder, Path.GetFileName(host.Remote));
             Assert.True(File.Exists(Path.Combine(clone, "sample.gh")));
             Assert.Equal(clone, sidebar.FileTree.Root.Path);
+            Assert.Contains(nameof(FileTreeViewModel.Items), changed);
             Assert.Contains("master", sidebar.VersionControl.Branches);
         }
 

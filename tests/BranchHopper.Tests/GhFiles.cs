@@ -5,7 +5,7 @@ namespace BranchHopper.Tests
 {
     /// <summary>
     /// Builds a small Grasshopper definition in Grasshopper's own chunk layout through the GH_IO stand-in:
-    /// a slider and a panel feeding an Addition, a wire from the Addition to a Negative, a Number param with
+    /// a slider and a panel (a double array among its display properties) feeding an Addition, a wire from the Addition to a Negative, a Number param with
     /// persistent data, a V7 Python and a V8 C# script component. Fields describe the edits tests make.
     /// </summary>
     internal class Sample
@@ -156,7 +156,9 @@ namespace BranchHopper.Tests
 
             var panel = Object(objects, ref count, PanelType, Panel, "Panel", 0, 100);
             panel.SetString("UserText", -1, "2");
-            Child(panel, "PanelProperties").SetBoolean("Multiline", -1, true);
+            var panelProperties = Child(panel, "PanelProperties");
+            panelProperties.SetBoolean("Multiline", -1, true);
+            panelProperties.SetDoubleArray("Margins", -1, new[] { 2.0, 4.0 });
 
             var add = Object(objects, ref count, AdditionType, Add, "Addition", AddX, 50);
             Param(add, "param_input", 0, AddA, "A", AddX, 55, PanelFirstIntoA ? new[] { Panel, Slider } : new[] { Slider });

@@ -221,6 +221,8 @@ namespace BranchHopper.Tests
             Assert.True(GrasshopperFileRepository.ReloadActiveDoc());
             var reloaded = Instances.ActiveCanvas.Document;
             Assert.Equal((path, true, 2f), (reloaded.FilePath, reloaded.Has(Sample.Neg), Instances.ActiveCanvas.Viewport.Zoom));
+            Assert.False(GrasshopperFileRepository.Replace(reloaded, reloaded, true));
+            Assert.Equal(new[] { reloaded }, Instances.DocumentServer);
             Gh.Edit(reloaded, DiffTests.Edited());
             Assert.Equal(8, Gh.State.ActiveDocUnsavedChanges?.GetRootNodes().Count());
         });

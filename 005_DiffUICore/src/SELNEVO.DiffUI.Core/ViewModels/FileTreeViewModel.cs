@@ -100,6 +100,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
             Root = new DirectoryItemModel(rootItem);
             Items = new ObservableCollection<DirectoryItemModel>() { Root };
+            OnPropertyChanged(nameof(Items));
             SelectedItem = Root;
         }
 

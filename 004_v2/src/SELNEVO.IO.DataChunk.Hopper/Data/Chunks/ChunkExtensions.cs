@@ -1,6 +1,7 @@
 using GH_IO.Serialization;
 using GH_IO.Types;
 using System;
+using System.Collections;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -441,7 +442,7 @@ internal static class ChunkExtensions
         foreach ((var l, var r) in
             chunk.Items.Zip(other.Items, (l, r) => (l, r)))
         {
-            if (!Object.Equals(l.InternalData, r.InternalData))
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(l.InternalData, r.InternalData))
                 return false;
         }
         foreach ((var l, var r) in

@@ -48,7 +48,10 @@ public static class GrasshopperFileRepository
         Instances.DocumentServer.AddDocument(newDoc);
         var afterCount = Instances.DocumentServer.DocumentCount;
         if (beforeCount == afterCount) 
+        {
             RhinoApp.WriteLine($"Failed to reload {oldDoc.DisplayName}");
+            return false;
+        }
 
         if (makeActive) 
             Instances.DocumentServer.PromoteDocument(newDoc);

@@ -507,7 +507,7 @@ namespace SELNEVO.GitIntegration.Data
                 if (!patch1.TryPatch())
                 {
                   Console.WriteLine("Failed to apply patch!");
-                  continue;
+                  return false;
                 }
                 
                 var path = Path.Combine(repo.Info.WorkingDirectory, change1.Path);
@@ -527,6 +527,7 @@ namespace SELNEVO.GitIntegration.Data
             if (!writer.TryWrite(archives[file], file))
             {
               Console.WriteLine("Failed to apply patch!");
+              return false;
             }
           }
         StageChanges();
