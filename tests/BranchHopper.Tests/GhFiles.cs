@@ -5,8 +5,9 @@ namespace BranchHopper.Tests
 {
     /// <summary>
     /// Builds a small Grasshopper definition in Grasshopper's own chunk layout through the GH_IO stand-in:
-    /// a slider and a panel (a double array among its display properties) feeding an Addition, a wire from the Addition to a Negative, a Number param with
-    /// persistent data, a V7 Python and a V8 C# script component. Fields describe the edits tests make.
+    /// a slider and a panel (a double array among its display properties) feeding an Addition, a wire from the
+    /// Addition to a Negative, a Number param with persistent data, a V7 Python and a V8 C# script component.
+    /// Fields describe the edits tests make.
     /// </summary>
     internal class Sample
     {
