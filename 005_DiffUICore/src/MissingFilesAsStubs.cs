@@ -50,6 +50,8 @@ namespace SELNEVO.DiffUI.Core.Models
             {
                 _children = _tree.GetDiffEvents(_diffEvent);
                 this.OnPropertyChanged("Children");
+                CanExpand = false;
+                this.OnPropertyChanged("CanExpand");
             }
         }
 

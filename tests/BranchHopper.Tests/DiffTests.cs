@@ -1,3 +1,5 @@
+using GHGit.Core.Data;
+using GHGit.Core.Data.Graph;
 using GHGit.Core.Diff;
 using GHGit.Core.Diff.Events;
 using GHGit.Core.Diff.Tree;
@@ -45,7 +47,15 @@ namespace BranchHopper.Tests
 
             var moved = tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentMoved);
             Assert.Equal(new[] { "A", "B", "Result" }, tree.GetDiffEvents(moved).Select(e => Describe(e, tree).Split(' ')[1]).OrderBy(n => n));
-            Assert.Equal(5, tree.GetDependentCount(tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentRemoved)));
+            var removed = tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentRemoved);
+            Assert.Equal(5, tree.GetDependentCount(removed));
+
+            // a dependent removed from a copy leaves its parent there, and the original whole
+            var copy = new DiffTree(tree);
+            var dependent = tree.GetDiffEvents(removed).First(e => tree.GetDependentCount(e) == 0);
+            Assert.True(copy.Remove(dependent));
+            Assert.Equal((4, false), (copy.GetDependentCount(removed), copy.GetDiffEvents(removed).Contains(dependent)));
+            Assert.Equal((5, true), (tree.GetDependentCount(removed), tree.GetDiffEvents(removed).Contains(dependent)));
         }
 
         [Fact]
@@ -116,6 +126,18 @@ namespace BranchHopper.Tests
             Assert.True(ours.TryPatch());
 
             Assert.Empty(DiffEventFactory.CreateDiffEventStream(target, FileIOTests.Read(new Sample { AddX = 150, SliderValue = 8, NumberValue = 3 })));
+        }
+
+        [Fact]
+        public void UnsetMembersCompareEqualAndDeltasTellTheirNullSides()
+        {
+            var unset = new { Graph = (NodeGraph)null, Data = (Dictionary<string, object>)null };
+            Assert.Empty(ObjectComparer.Compare(unset, unset).Deltas);
+            Assert.Empty(ObjectComparer.Compare(new InputParamObject { AdditionalData = null }, new InputParamObject { AdditionalData = null }).Deltas);
+
+            var deltas = ObjectComparer.Compare(Before, FileIOTests.Read(Edited())).Deltas;
+            var (added, removed) = (deltas.First(d => d.Left.Value == null), deltas.First(d => d.Right.Value == null));
+            Assert.Equal((true, false, true), (added.Was(null), added.IsNow(null), removed.IsNow(null)));
         }
 
         [Fact]

@@ -27,10 +27,11 @@ namespace BranchHopper.Tests
         public NestedDiffEventModel Zoomed;
         public VPRepository Repo;
         public int Saves;
+        public FilePickMode Mode;
 
         public bool PickFile(string filter, out string filePath, FilePickMode mode)
         {
-            Filter = filter;
+            (Filter, Mode) = (filter, mode);
             filePath = Files.Count > 0 ? Files.Dequeue() : null;
             return filePath != null;
         }
@@ -297,8 +298,12 @@ namespace BranchHopper.Tests
             Assert.Equal("Extra", added.Name);
             Assert.Null(added.Children.Single());
             added.IsExpanded = true;
+            Assert.True(added.IsExpanded);
             Assert.Contains("Result -> Extra", added.Children.Select(c => c.Name));
             Assert.All(added.Children, c => Assert.True(c.DiffEvent.IsDependent));
+            added.ExpandCommand.Execute(null);
+            Assert.Equal((false, null), (added.IsExpanded, added.Children.Single()));
+            added.IsExpanded = true;
 
             panel.SelectedItem = added;
             var addedModel = Assert.IsType<ComponentAddedEventModel>(panel.SelectedDetailedItem);
@@ -325,11 +330,14 @@ namespace BranchHopper.Tests
             panel.DiffEventRemoved += (s, e) => removed = e.Event;
             var added = panel.DiffEvents.First(e => e.EventType == DiffEventType.ComponentAdded);
             added.IsExpanded = true;
+            var canRemoveChanged = 0;
+            panel.RemoveSelectedDiffEventCommand.CanExecuteChanged += (s, e) => canRemoveChanged++;
 
             Assert.False(panel.RemoveSelectedDiffEventCommand.CanExecute(null));
             panel.SelectedItem = added.Children.First();
             Assert.False(panel.RemoveSelectedDiffEventCommand.CanExecute(null));
             panel.SelectedItem = added;
+            Assert.Equal(2, canRemoveChanged);
             panel.ZoomSelectedCommand.Execute(null);
             Assert.Same(added, host.Zoomed);
             Assert.True(panel.RemoveSelectedDiffEventCommand.CanExecute(null));
@@ -410,7 +418,7 @@ namespace BranchHopper.Tests
             pick.PickFirstFileCommand.Execute(null);
             Assert.False(pick.CanContinue);
             pick.PickSecondFileCommand.Execute(null);
-            Assert.Equal(("a.gh", "b.gh", true, "*.gh"), (pick.FirstFilePath, pick.SecondFilePath, pick.CanContinue, host.Filter));
+            Assert.Equal(("a.gh", "b.gh", true, "*.gh", FilePickMode.Open), (pick.FirstFilePath, pick.SecondFilePath, pick.CanContinue, host.Filter, host.Mode));
             pick.PickFirstFileCommand.Execute(null);
             Assert.Equal("a.gh", pick.FirstFilePath);
 

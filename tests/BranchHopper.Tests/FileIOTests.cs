@@ -65,6 +65,7 @@ namespace BranchHopper.Tests
             foreach (var copy in new[] { fromFile, fromStream, fromBytes })
             {
                 Assert.Empty(GHGit.Core.Diff.Events.DiffEventFactory.CreateDiffEventStream(archive, copy));
+                Assert.Empty(GHGit.Core.Diff.ObjectComparer.Compare(archive, copy).Deltas);
                 Assert.Equal(archive.Graph.GetIds().OrderBy(i => i), copy.Graph.GetIds().OrderBy(i => i));
             }
             Assert.Equal("A = x;", ((V8ScriptingComponent)((ComponentNode)fromFile.Graph[Sample.Cs]).Component).Script.Text);

@@ -96,6 +96,7 @@ namespace BranchHopper.Tests
             Assert.False(repo.TryCreateBranch("other", "missing", false));
             Assert.True(repo.TryCreateBranch("other", "master", true));
             Assert.Equal("other", new VPRepository(folder).CurrentBranch);
+            Assert.Equal("other", repo.CurrentBranch);
             Assert.True(repo.TrySwitchBranch("feature"));
             Assert.Equal("feature", repo.CurrentBranch);
             Assert.False(repo.TrySwitchBranch("missing"));
@@ -112,8 +113,10 @@ namespace BranchHopper.Tests
             File.WriteAllText(Path.Combine(folder, "notes.txt"), "second");
             repo.StageChanges();
             repo.CommitChanges("second", User, Mail);
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "unsaved");
             Assert.True(repo.TryCheckout("notes.txt", first));
             Assert.Equal("notes", File.ReadAllText(Path.Combine(folder, "notes.txt")));
+            Assert.Equal("feature", new VPRepository(folder).CurrentBranch);
             Assert.False(repo.TryCheckout("notes.txt", "0000000000000000000000000000000000000000"));
         }
 
@@ -148,6 +151,16 @@ namespace BranchHopper.Tests
             Assert.Equal(pushed, Head(target));
             Assert.True(mine.TryCheckoutRemoteBranch("feature"));
             Assert.Equal("feature", new VPRepository(target).CurrentBranch);
+            mine.Pull(User, Mail);
+            File.WriteAllText(Path.Combine(target, "notes.txt"), "feature");
+            mine.StageChanges();
+            var onFeature = mine.CommitChanges("feature", User, Mail);
+            mine.Push();
+            Assert.True(mine.TrySwitchBranch("master") && mine.TrySwitchBranch("feature"));
+            using (var git = new Repository(remote))
+            {
+                Assert.Equal(onFeature, git.Branches["feature"].Tip.Sha);
+            }
             Assert.False(mine.TryCheckoutRemoteBranch("missing"));
         }
 
@@ -156,13 +169,18 @@ namespace BranchHopper.Tests
         {
             var repo = NewRepository(out var folder);
             var file = Path.Combine(folder, "sample.gh");
+            var notes = Path.Combine(folder, "notes.txt");
+            File.WriteAllText(notes, "a\nb\nc\n");
+            repo.StageChanges();
+            repo.CommitChanges("notes", User, Mail);
             Assert.True(repo.TryCreateBranch("theirs", "master", true));
             new Sample { SliderValue = 8, NumberValue = 3, WithExtra = true }.Save(file);
+            File.WriteAllText(notes, "a\nb\nc theirs\n");
             repo.StageChanges();
             repo.CommitChanges("their edit", User, Mail);
             Assert.True(repo.TrySwitchBranch("master"));
             new Sample { AddX = 150, WirePanelToAdd = false }.Save(file);
-            File.WriteAllText(Path.Combine(folder, "notes.txt"), "ours");
+            File.WriteAllText(notes, "a ours\nb\nc\n");
             repo.StageChanges();
             repo.CommitChanges("our edit", User, Mail);
 
@@ -174,7 +192,7 @@ namespace BranchHopper.Tests
             }
             Assert.True(new SELNEVO.IO.Hopper.FileIO.GHReader().TryReadFile(file, out var merged));
             Assert.Empty(DiffEventFactory.CreateDiffEventStream(merged, FileIOTests.Read(new Sample { AddX = 150, WirePanelToAdd = false, SliderValue = 8, NumberValue = 3, WithExtra = true })));
-            Assert.Equal("ours", File.ReadAllText(Path.Combine(folder, "notes.txt")));
+            Assert.Equal("a ours\nb\nc theirs\n", File.ReadAllText(notes));
 
             // a clean merge: the branches changed different files
             Assert.True(repo.TrySwitchBranch("theirs"));
@@ -187,6 +205,20 @@ namespace BranchHopper.Tests
             repo.CommitChanges("our readme", User, Mail);
             Assert.True(repo.TryMerge("master", "theirs", User, Mail));
             Assert.True(File.Exists(Path.Combine(folder, "plot.gh")));
+
+            // the same line of a text file edited on both branches: no merge commit
+            Assert.True(repo.TrySwitchBranch("theirs"));
+            File.WriteAllText(notes, "theirs");
+            new Sample { SliderValue = 2 }.Save(file);
+            repo.StageChanges();
+            repo.CommitChanges("their notes", User, Mail);
+            Assert.True(repo.TrySwitchBranch("master"));
+            File.WriteAllText(notes, "ours");
+            new Sample { AddX = 120 }.Save(file);
+            repo.StageChanges();
+            var ours = repo.CommitChanges("our notes", User, Mail);
+            Assert.False(repo.TryMerge("master", "theirs", User, Mail));
+            Assert.Equal(ours, Head(folder));
         }
 
         private class UserInfo : IUserInfoService

@@ -165,6 +165,18 @@ namespace BranchHopper.Tests
                 Assert.True(Gh.Until(() => kinds.Contains(DocumentModificationKind.SavedWithNewName)));
                 Assert.Equal(("renamed", renamed), (Gh.State.ActiveDocName, Gh.State.ActiveDocPath));
                 Assert.Empty(Gh.State.ActiveDocUnsavedChanges.GetRootNodes());
+
+                // two new documents, neither saved yet: each keeps its own changes
+                var (first, second) = (new GH_Document(), new GH_Document());
+                new Sample().Build().ExtractObject(first, "Definition");
+                new Sample().Build().ExtractObject(second, "Definition");
+                Instances.DocumentServer.AddDocument(first);
+                Instances.DocumentServer.AddDocument(second);
+                Instances.DocumentServer.PromoteDocument(second);
+                Gh.Edit(second, DiffTests.Edited());
+                Assert.NotEmpty(Gh.State.ActiveDocUnsavedChanges.GetRootNodes());
+                Instances.DocumentServer.PromoteDocument(first);
+                Assert.Empty(Gh.State.ActiveDocUnsavedChanges.GetRootNodes());
             }
             finally
             {
@@ -217,8 +229,13 @@ namespace BranchHopper.Tests
             Assert.Equal(new[] { undone }, Instances.DocumentServer);
             Assert.Equal(7, Gh.State.ActiveDocUnsavedChanges.GetRootNodes().Count());
 
+            var switches = 0;
+            EventHandler<ActiveDocumentSwitchedEventArgs> switched = (s, e) => switches++;
+            Gh.State.ChangedToDifferentActiveDocument += switched;
             Instances.ActiveCanvas.Viewport.Zoom = 2;
             Assert.True(GrasshopperFileRepository.ReloadActiveDoc());
+            Gh.State.ChangedToDifferentActiveDocument -= switched;
+            Assert.Equal(1, switches);
             var reloaded = Instances.ActiveCanvas.Document;
             Assert.Equal((path, true, 2f), (reloaded.FilePath, reloaded.Has(Sample.Neg), Instances.ActiveCanvas.Viewport.Zoom));
             Assert.False(GrasshopperFileRepository.Replace(reloaded, reloaded, true));
@@ -346,6 +363,9 @@ namespace BranchHopper.Tests
             Click("View", "Branch Hopper");
             panel.Close();
             Assert.False(panel.IsVisible || Item("View", "Branch Hopper").Checked);
+            editor.Visible = false;
+            editor.Visible = true;
+            Assert.True(panel.IsVisible && Item("View", "Branch Hopper").Checked);
 
             var overlay = services.GetRequiredService<UIOverlaySettingsViewModel>();
             new GrasshopperToolbarManager().CreateButton(new ToolbarToggleButtonFactory(overlay));

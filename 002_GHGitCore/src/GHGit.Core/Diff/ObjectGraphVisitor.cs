@@ -67,7 +67,7 @@ namespace GHGit.Core.Diff
 
             if (info.FieldType.GetInterfaces().Contains(typeof(IDictionary<string, object>)))
             {
-                foreach (var kvp in (IDictionary<string, object>)value)
+                foreach (var kvp in (IDictionary<string, object>)value ?? new Dictionary<string, object>())
                     StoreValue(path + ":" + kvp.Key, kvp.Value);
 
                 return;
@@ -75,7 +75,7 @@ namespace GHGit.Core.Diff
 
             if (info.FieldType.GetInterfaces().Contains(typeof(IVisitable)))
             {
-                ((IVisitable)info.GetValue(@object)).Visit(path, this);
+                ((IVisitable)info.GetValue(@object))?.Visit(path, this);
             }
 
             if (!CanReturn(info.FieldType))
@@ -100,7 +100,7 @@ namespace GHGit.Core.Diff
 
             if (info.PropertyType.GetInterfaces().Contains(typeof(IDictionary<string, object>)))
             {
-                foreach (var kvp in (IDictionary<string, object>)value)
+                foreach (var kvp in (IDictionary<string, object>)value ?? new Dictionary<string, object>())
                     StoreValue(path + ":" + kvp.Key, kvp.Value);
 
                 return;
@@ -108,7 +108,7 @@ namespace GHGit.Core.Diff
 
             if (info.PropertyType.GetInterfaces().Contains(typeof(IVisitable)))
             {
-                ((IVisitable)info.GetValue(@object)).Visit(path, this);
+                ((IVisitable)info.GetValue(@object))?.Visit(path, this);
             }
 
             if (!CanReturn(info.PropertyType))

@@ -22,7 +22,7 @@ namespace GHGit.Core.Utilities
 
             Assembly assm = null;
 
-            if (args.RequestingAssembly.FullName.ToLower().Contains("git2"))
+            if (args.RequestingAssembly?.FullName.ToLower().Contains("git2") == true)
             {
                 var binFolder = new FileInfo(Assembly.GetExecutingAssembly().Location);
                 var assmPath = Path.Combine(binFolder.DirectoryName, "git2-3f4182d.dll");
@@ -38,7 +38,7 @@ namespace GHGit.Core.Utilities
             {
                 var binFolder = new FileInfo(Assembly.GetExecutingAssembly().Location);
                 var assmPath = Path.Combine(binFolder.DirectoryName, "runtimes\\win-x64\\native\\git2-3f4182d.dll");
-                assm = Assembly.Load(binFolder.FullName);
+                assm = Assembly.LoadFrom(assmPath);
             }
 
 

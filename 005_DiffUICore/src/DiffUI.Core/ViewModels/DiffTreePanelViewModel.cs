@@ -107,8 +107,10 @@ public class DiffTreePanelViewModel : ViewModelBase
         OnDiffEventRemoved(selected.DiffEvent);
     }
 
+    private Command? _removeCommand;
+
     private Command _removeSelectedDiffEventCommand
-        => new(
+        => _removeCommand ??= new(
             obj => RemoveSelectedDiffEvent(),
             obj => CanRemoveSelectedDiffEvent());
 

@@ -50,7 +50,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
         private void PickCompareFile()
         {
-            if (!_filePickerService.PickFile("Grasshopper Files(*.gh;*.ghx;)|*.GH;*.GHX", out string path, FilePickMode.Save))
+            if (!_filePickerService.PickFile("Grasshopper Files(*.gh;*.ghx;)|*.GH;*.GHX", out string path, FilePickMode.Open))
             {
                 return;
             }

@@ -47,7 +47,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
         private bool PickFile(out string filePath)
         {
-            return _filePickerService.PickFile(_filter, out filePath, FilePickMode.Save);
+            return _filePickerService.PickFile(_filter, out filePath, FilePickMode.Open);
         }
     }
 }

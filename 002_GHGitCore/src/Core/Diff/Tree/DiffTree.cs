@@ -23,7 +23,14 @@ namespace GHGit.Core.Diff.Tree
     {
       Before = other.Before;
       After = other.After;
-      _treeNodes = other._treeNodes.ToDictionary(kv => kv.Key, kv => kv.Value);
+      _treeNodes = other._treeNodes.ToDictionary(kv => kv.Key, kv => new DiffTreeNode(kv.Value.Data));
+      foreach (var kv in other._treeNodes)
+      {
+        foreach (var child in kv.Value.Children)
+        {
+          _treeNodes[kv.Key].AddChild(_treeNodes[child.Data.Path]);
+        }
+      }
     }
 
     public DiffTree(IEnumerable<IDiffEvent> diffEvents, NodeGraph before, NodeGraph after)
@@ -80,7 +87,7 @@ namespace GHGit.Core.Diff.Tree
         return false;
       }
 
-      children = _treeNodes[parent.Path].GetAllChildrenData();
+      children = _treeNodes[parent.Path].GetAllChildrenData().ToList();
       return true;
     }
 
@@ -319,6 +326,10 @@ namespace GHGit.Core.Diff.Tree
         }
       }
 
+      foreach (var node in _treeNodes.Values)
+      {
+        node.RemoveChild(_treeNodes[diffEvent.Path]);
+      }
       return _treeNodes.Remove(diffEvent.Path);
     }
 

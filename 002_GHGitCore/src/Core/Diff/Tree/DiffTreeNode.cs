@@ -61,6 +61,15 @@ namespace GHGit.Core.Diff.Tree
     }
 
     /// <summary>
+    /// Removes a child node from the current node
+    /// </summary>
+    /// <param name="child">The child node to be removed</param>
+    internal void RemoveChild(DiffTreeNode child)
+    {
+      _children.Remove(child);
+    }
+
+    /// <summary>
     /// Gets the data of all descendants of the node, recursively.
     /// </summary>
     /// <returns>The data of the children followed by that of their descendants</returns>

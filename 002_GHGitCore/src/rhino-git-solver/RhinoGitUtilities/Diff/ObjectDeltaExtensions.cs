@@ -17,12 +17,12 @@ namespace GHGit.Core.Diff
 
         public static bool Was(this PropertyDelta delta, object value)
         {
-            return delta.Left.Value == null ^ value == null ? false : delta.Left.Value.Equals(value);
+            return delta.Left.Value == null ^ value == null ? false : Equals(delta.Left.Value, value);
         }
 
         public static bool IsNow(this PropertyDelta delta, object value)
         {
-            return delta.Right.Value == null ^ value == null ? false : delta.Right.Value.Equals(value);
+            return delta.Right.Value == null ^ value == null ? false : Equals(delta.Right.Value, value);
         }
         static IDiffEvent ToConnectionChangedEvent(this PropertyDelta delta, ObjectDelta<VisualProgrammingArchive> parentDiff)
         {

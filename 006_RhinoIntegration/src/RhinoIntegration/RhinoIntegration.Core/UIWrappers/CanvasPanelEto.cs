@@ -117,6 +117,7 @@ namespace SELNEVO.RhinoIntegration.Core.UIWrappers
             Show();
             Visible = true;
             Show();
+            VisibilityChanged?.Invoke(this, true);
         }
 
         void ICanvasPanel.SetLocation(in VPPoint2i pt) => SetLocation(pt);

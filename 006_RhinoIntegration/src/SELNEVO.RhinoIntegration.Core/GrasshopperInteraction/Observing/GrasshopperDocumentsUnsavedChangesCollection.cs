@@ -59,7 +59,7 @@ public class GrasshopperDocumentsUnsavedChangesCollection
     private bool TryFind(GH_Document doc,
         out TrackedDocument? trackedDocument)
     {
-        trackedDocument = _trackedDocuments.Where(t => t.DocObserver.ObservedDocument.FilePath == doc?.FilePath).FirstOrDefault();
+        trackedDocument = _trackedDocuments.Where(t => t.DocObserver.ObservedDocument == doc).FirstOrDefault();
         return trackedDocument != null; // can be null, if the doc isn't tracked.
     }
 }

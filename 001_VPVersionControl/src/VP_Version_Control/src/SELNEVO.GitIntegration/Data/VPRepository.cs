@@ -218,9 +218,10 @@ namespace SELNEVO.GitIntegration.Data
         {
           remoteBranch = repo.Branches[branch];
           var localBranch = repo.CreateBranch(branchName, remoteBranch.Tip);
-          repo.Branches.Update(localBranch,
+          repo.Branches.Update(localBranch, b => b.Remote = "origin",
             b => b.UpstreamBranch = "refs/heads/" + branchName);
-          Commands.Checkout(repo, branchName);
+          CurrentBranch = Commands.Checkout(repo, branchName).FriendlyName;
+          LocalBranches = LocalBranches.Concat(Enumerable.Repeat(localBranch.FriendlyName, 1));
           result = true;
         }
         catch (Exception)
@@ -267,7 +268,7 @@ namespace SELNEVO.GitIntegration.Data
         var result = repo.CreateBranch(newBranch, local.Tip);
         if (checkout)
         {
-          Commands.Checkout(repo, result);
+          CurrentBranch = Commands.Checkout(repo, result).FriendlyName;
         }
         LocalBranches = LocalBranches.Concat(Enumerable.Repeat(result.FriendlyName, 1));
         return true;
@@ -388,10 +389,10 @@ namespace SELNEVO.GitIntegration.Data
 
       
       
-      private static bool TryCheckout(Repository repo, Commit targetCommit)
+      private static bool TryCheckout(Repository repo, Commit targetCommit, string relativeFilePath)
       {
-        var result = Commands.Checkout(repo, targetCommit);
-        return result != null;
+        repo.CheckoutPaths(targetCommit.Sha, new[] { relativeFilePath }, new CheckoutOptions { CheckoutModifiers = CheckoutModifiers.Force });
+        return true;
       }
 
       public bool TryCheckout(string relativeFilePath, string sha1OfTargetCommit)
@@ -400,7 +401,7 @@ namespace SELNEVO.GitIntegration.Data
         {
           var commit = repo.Lookup<Commit>(sha1OfTargetCommit);
           if (commit == null) return false;
-          return TryCheckout(repo, commit);
+          return TryCheckout(repo, commit, relativeFilePath);
         }
       }
 
@@ -496,6 +497,11 @@ namespace SELNEVO.GitIntegration.Data
 
               foreach (var filename in changedTrees1.Keys.Where(changedTrees2.ContainsKey))
               {
+                if (ChangedItem.GetItemType(filename) != ChangedItemType.VPFile)
+                {
+                  if (repo.Index.Conflicts[filename] != null) return false;
+                  continue;
+                }
                 var change1 = GetChanges(repo, changedTrees1[filename], out TreePatch patch1,
                   out GH_VPArchive archive);
                 var change2 = GetChanges(repo, changedTrees2[filename], out TreePatch patch2,

@@ -23,7 +23,7 @@ namespace GHGit.Core.Data.Specialized.V8
         {
             if (!(obj is V8ScriptingComponent Comp)) { return false; }
 
-            if (!base.Equals(obj) || Comp.Script != this.Script)
+            if (!base.Equals(obj) || !Equals(Comp.Script, this.Script))
             {
                 return false;
             }
