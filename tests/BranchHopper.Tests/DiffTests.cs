@@ -50,7 +50,7 @@ namespace BranchHopper.Tests
             var removed = tree.GetRootNodes().Single(e => e.EventType == DiffEventType.ComponentRemoved);
             Assert.Equal(5, tree.GetDependentCount(removed));
 
-            // a dependent removed from a copy leaves its parent there, and the original whole
+            // removing a dependent from a copy unlinks it from its parent there and leaves the original whole
             var copy = new DiffTree(tree);
             var dependent = tree.GetDiffEvents(removed).First(e => tree.GetDependentCount(e) == 0);
             Assert.True(copy.Remove(dependent));

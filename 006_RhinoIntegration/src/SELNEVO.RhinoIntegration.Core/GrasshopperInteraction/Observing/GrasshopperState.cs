@@ -87,7 +87,7 @@ public class GrasshopperState
     {
         Instances.DocumentServer.DocumentAdded += DocumentServer_DocumentAdded;
         Instances.DocumentServer.DocumentRemoved += DocumentServer_DocumentRemoved;
-        Instances.ActiveCanvas.DocumentChanged -= ActiveCanvas_DocumentChanged; // the canvas stays observed while modifying unobserved
+        Instances.ActiveCanvas.DocumentChanged -= ActiveCanvas_DocumentChanged; // once: unregistering leaves the canvas observed
         Instances.ActiveCanvas.DocumentChanged += ActiveCanvas_DocumentChanged;
     }
 
