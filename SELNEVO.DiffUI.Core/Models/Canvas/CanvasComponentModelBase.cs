@@ -1,0 +1,35 @@
+namespace SELNEVO.DiffUI.Core.Models.Canvas
+{
+    public abstract class CanvasComponentModelBase : CanvasItemModelBase
+    {
+        protected readonly System.Drawing.PointF _originalPivot;
+        protected readonly System.Drawing.RectangleF _originalBounds;
+
+        public string Name { get; protected set; }
+        public string NickName { get; protected set; }
+        public System.Drawing.SizeF LayoutSize { get; protected set; }
+
+        protected CanvasComponentModelBase(string name, string nickName, System.Drawing.PointF pivot, System.Drawing.RectangleF bounds)
+        {
+            Name = name;
+            NickName = nickName;
+            _originalPivot = pivot;
+            _originalBounds = bounds;
+        }
+
+        protected static System.Drawing.SizeF CalculateLayoutSize(System.Drawing.SizeF targetSize, System.Drawing.SizeF originalBounds)
+        {
+            var num = originalBounds.Width / originalBounds.Height;
+            System.Drawing.SizeF sizeF;
+            if (num > 1.0)
+            {
+                sizeF = new System.Drawing.SizeF(targetSize.Width, targetSize.Width / num);
+            }
+            else
+            {
+                sizeF = new System.Drawing.SizeF(targetSize.Height * num, targetSize.Height);
+            }
+            return sizeF;
+        }
+    }
+}
