@@ -22,7 +22,7 @@ namespace GHGit.Core.Data
         public string VisualizeGraph()
         {
             var empty = new HashSet<System.Guid>();
-            return Graph.ToDotString2(empty, empty, empty);
+            return Graph.ToDotString(empty, empty, empty);
         }
 
         public string VisualizeGraph(
@@ -30,7 +30,7 @@ namespace GHGit.Core.Data
             HashSet<System.Guid> changed,
             HashSet<System.Guid> removed)
         {
-            return Graph.ToDotString2(added, changed, removed);
+            return Graph.ToDotString(added, changed, removed);
         }
 
         public abstract void ApplyChanges(IEnumerable<Diff.Events.IDiffEvent> changeEvents);

@@ -220,7 +220,7 @@ namespace GHGit.Core.Data.Graph
         /// <summary>
         /// Writes the graph in the DOT language: a table per free node, an edge per wire.
         /// </summary>
-        public string ToDotString2(HashSet<Guid> added, HashSet<Guid> changed, HashSet<Guid> removed)
+        public string ToDotString(HashSet<Guid> added, HashSet<Guid> changed, HashSet<Guid> removed)
         {
             var builder = new StringBuilder();
             var identifiers = new Dictionary<Guid, string>();
