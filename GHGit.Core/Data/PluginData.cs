@@ -17,7 +17,7 @@ namespace GHGit.Core.Data
         /// <summary>
         /// The author of the plugin.
         /// </summary>
-        public string Authour { get; set; }
+        public string Author { get; set; }
 
         /// <summary>
         /// The identifier of the plugin.
@@ -40,7 +40,7 @@ namespace GHGit.Core.Data
 
             if (Comp.Name == this.Name
                 && Comp.Version == this.Version
-                && Comp.Authour == this.Authour
+                && Comp.Author == this.Author
                 && Comp.Id == this.Id
                 && Comp.AssemblyName == this.AssemblyName
                 && Comp.AssemblyVersion == this.AssemblyVersion)

@@ -126,7 +126,7 @@ public class GH_VPArchive : VisualProgrammingArchive
                        {
                          Name = l.Name,
                          Version = l.Version,
-                         Authour = l.Author,
+                         Author = l.Author,
                          Id = l.Id,
                          AssemblyName = l.AssemblyName,
                          AssemblyVersion = l.AssemblyVersion

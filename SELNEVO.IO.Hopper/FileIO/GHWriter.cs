@@ -54,7 +54,7 @@ public class GHWriter : IWriter
             ghArchive.PlugIns.Select((p, index) => new LibraryChunk(
                    p.AssemblyName,
                    p.AssemblyVersion,
-                   p.Authour,
+                   p.Author,
                    p.Id,
                    p.Name,
                    p.Version,
