@@ -110,8 +110,8 @@ namespace BranchHopper.Tests
             Assert.StartsWith("digraph", dot);
             Assert.Contains(">Addition<", dot);
             Assert.Contains(">Negative<", dot);
-            Assert.Contains($"{graph[Slider].GetName()} -> {graph[Add].GetName()}:{graph[A].GetName()};", dot);
-            Assert.Contains($"{graph[Add].GetName()}:{graph[R].GetName()} -> {graph[Neg].GetName()}:{graph[X].GetName()};", dot);
+            Assert.Contains($"{graph[Slider].GetDotId()} -> {graph[Add].GetDotId()}:{graph[A].GetDotId()};", dot);
+            Assert.Contains($"{graph[Add].GetDotId()}:{graph[R].GetDotId()} -> {graph[Neg].GetDotId()}:{graph[X].GetDotId()};", dot);
             Assert.Contains("palegreen", dot);
         }
     }

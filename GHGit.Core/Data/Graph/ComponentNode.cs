@@ -22,7 +22,7 @@ namespace GHGit.Core.Data.Graph
             return string.Format("ComponentNode {0}, Id: {1}", _component.Name, _component.Id);
         }
 
-        internal override string GetName()
+        internal override string GetDotId()
             => MakeDotCompatible(_component.Name + "_" + _component.Id.ToString().Split('-')[0]);
 
         internal override string GetShortName()

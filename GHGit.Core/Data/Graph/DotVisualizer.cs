@@ -18,7 +18,7 @@ namespace GHGit.Core.Data.Graph
             string style,
             ref Dictionary<System.Guid, string> identifiers)
         {
-            builder.AppendLine($"{component.GetName()} [label=<");
+            builder.AppendLine($"{component.GetDotId()} [label=<");
             builder.AppendLine($"{OUTER_TABLE_HEADER.Replace(">", $" {style}")}>");
             builder.AppendLine("<tr>");
 
@@ -28,8 +28,8 @@ namespace GHGit.Core.Data.Graph
                 builder.AppendLine($"<td><table border=\"0\" cellborder=\"0\" cellspacing=\"0\">");
                 foreach (var input in inputs)
                 {
-                    builder.AppendLine($"<tr><td port=\"{input.GetName()}\">{input.GetShortName()}</td></tr>");
-                    identifiers.Add(input.Id, $"{component.GetName()}:{input.GetName()}");
+                    builder.AppendLine($"<tr><td port=\"{input.GetDotId()}\">{input.GetShortName()}</td></tr>");
+                    identifiers.Add(input.Id, $"{component.GetDotId()}:{input.GetDotId()}");
                 }
                 builder.AppendLine($"</table></td>");
             }
@@ -46,8 +46,8 @@ namespace GHGit.Core.Data.Graph
                 builder.AppendLine($"<td>{INNER_TABLE_HEADER}");
                 foreach (var output in outputs)
                 {
-                    builder.AppendLine($"<tr><td port=\"{output.GetName()}\">{output.GetShortName()}</td></tr>");
-                    identifiers.Add(output.Id, $"{component.GetName()}:{output.GetName()}");
+                    builder.AppendLine($"<tr><td port=\"{output.GetDotId()}\">{output.GetShortName()}</td></tr>");
+                    identifiers.Add(output.Id, $"{component.GetDotId()}:{output.GetDotId()}");
                 }
                 builder.AppendLine($"</table></td>");
             }
@@ -64,7 +64,7 @@ namespace GHGit.Core.Data.Graph
             string style,
             ref Dictionary<Guid, string> identifiers)
         {
-            builder.AppendLine($"{component.GetName()} [label=<");
+            builder.AppendLine($"{component.GetDotId()} [label=<");
             builder.AppendLine(OUTER_TABLE_HEADER);
         }
 

@@ -52,7 +52,7 @@ namespace GHGit.Core.Data.Graph
 
         internal abstract string GetShortName();
 
-        internal abstract string GetName();
+        internal abstract string GetDotId();
 
         protected string GetPathRoot(string pathRoot) => $"{pathRoot}[{this.Id}]";
 

@@ -242,7 +242,7 @@ namespace GHGit.Core.Data.Graph
 
                 if (!isComponent)
                 {
-                    identifiers[node.Id] = node.GetName();
+                    identifiers[node.Id] = node.GetDotId();
                 }
             }
 

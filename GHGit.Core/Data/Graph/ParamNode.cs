@@ -27,7 +27,7 @@ namespace GHGit.Core.Data.Graph
             return string.Format("ParamNode {0}, Id: {1}", _param.Name, _param.Id);
         }
 
-        internal override string GetName()
+        internal override string GetDotId()
             => MakeDotCompatible(_param.Name + "_" + Id.ToString().Split('-')[0]);
 
         internal override string GetShortName()
