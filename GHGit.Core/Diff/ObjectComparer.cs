@@ -144,9 +144,9 @@ namespace GHGit.Core.Diff
             var leftOnly = new List<(string attribute, string path, object value)>();
             var rightOnly = new List<(string attribute, string path, object value)>();
 
-            var differingKeys = leftVisitor.StoredValues.Keys.Union(rightVisitor.StoredValues.Keys);
+            var allKeys = leftVisitor.StoredValues.Keys.Union(rightVisitor.StoredValues.Keys);
 
-            foreach (var key in differingKeys)
+            foreach (var key in allKeys)
             {
                 cancellationToken.ThrowIfCancellationRequested();
 

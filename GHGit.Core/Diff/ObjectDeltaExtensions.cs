@@ -94,9 +94,9 @@ namespace GHGit.Core.Diff
                     if (d.Left.Value == null || d.Right.Value == null)
                         return null;
 
-                    var co = !d.Name.Contains("ComponentObject");
+                    var isDependent = !d.Name.Contains("ComponentObject");
 
-                    return new ComponentMovedDiffEvent(d) { IsDependent = co };
+                    return new ComponentMovedDiffEvent(d) { IsDependent = isDependent };
                 }
 
                 if (d.Name.Contains(":PersistentData"))

@@ -132,12 +132,12 @@ namespace GHGit.Core.Diff
                 return;
             }
 
-            var typeDictionary = GetTypeMembers(type);
+            var typeMembers = GetTypeMembers(type);
 
-            foreach (var f in typeDictionary.Item1)
+            foreach (var f in typeMembers.Item1)
                 Visit(@object, f, path);
 
-            foreach (var p in typeDictionary.Item2)
+            foreach (var p in typeMembers.Item2)
                 Visit(@object, p, path);
 
             if (typeof(IVisitable).IsAssignableFrom(type))

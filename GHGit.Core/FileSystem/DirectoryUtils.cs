@@ -60,9 +60,9 @@ namespace GHGit.Core.FileSystem
 
         public static string GetValidAppDataPath()
         {
-            var logDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BranchHopper");
-            EnsureDirectoryExists(logDir);
-            return Path.GetFullPath(logDir);
+            var appDataDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "BranchHopper");
+            EnsureDirectoryExists(appDataDir);
+            return Path.GetFullPath(appDataDir);
         }
 
         public static void EnsureDirectoryExists(string path)

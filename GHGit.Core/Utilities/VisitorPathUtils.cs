@@ -24,12 +24,12 @@ namespace GHGit.Core.Utilities
                 return "";
             }
 
-            if (node.GetNodeType(out _, out var componenNode) != NodeType.ComponentNode)
+            if (node.GetNodeType(out _, out var componentNode) != NodeType.ComponentNode)
             {
                 return "";
             }
 
-            return $"{DELIMITER}{ARCHIVE_NAME}{DELIMITER}{GRAPH_NAME}{DELIMITER}{NODEGRAPH_NAME}[{parentNodeId}]{DELIMITER}ComponentNode{DELIMITER}Component{DELIMITER}{GetComponentObjectName(componenNode)}{DELIMITER}Pivot";
+            return $"{DELIMITER}{ARCHIVE_NAME}{DELIMITER}{GRAPH_NAME}{DELIMITER}{NODEGRAPH_NAME}[{parentNodeId}]{DELIMITER}ComponentNode{DELIMITER}Component{DELIMITER}{GetComponentObjectName(componentNode)}{DELIMITER}Pivot";
         }
     }
 }
