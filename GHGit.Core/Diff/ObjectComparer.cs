@@ -141,9 +141,6 @@ namespace GHGit.Core.Diff
 
             cancellationToken.ThrowIfCancellationRequested();
 
-            var leftOnly = new List<(string attribute, string path, object value)>();
-            var rightOnly = new List<(string attribute, string path, object value)>();
-
             var allKeys = leftVisitor.StoredValues.Keys.Union(rightVisitor.StoredValues.Keys);
 
             foreach (var key in allKeys)
@@ -173,8 +170,7 @@ namespace GHGit.Core.Diff
                 if (leftVal.GetType().GetInterfaces().Contains(typeof(IDictionary<string, object>))
                     && !AreEqual(leftVal as IDictionary<string, object>, rightVal as IDictionary<string, object>, out var keysOfUnequalValues))
                 {
-                    var x = new PropertyDelta(leftVisitor.CreateIndex(key), rightVisitor.CreateIndex(key));
-                    propDeltas.Add(x);
+                    propDeltas.Add(new PropertyDelta(leftVisitor.CreateIndex(key), rightVisitor.CreateIndex(key)));
                     continue;
                 }
 

@@ -31,20 +31,14 @@ namespace GHGit.Core.Diff
 
             var add = delta.Left.Value == null;
 
-            var targetValue = delta.Right.Value;
-
             var valueChangedIndex = add ? delta.Right : delta.Left;
-
-            var associatedIndex = valueChangedIndex.Parent;
-
-            var associated = associatedIndex as ComponentNode;
 
             var value = add
                 ? parentDiff.Right.Graph[(Guid)valueChangedIndex.Value]
                 : parentDiff.Left.Graph[(Guid)valueChangedIndex.Value];
 
             return add
-                ? new ConnectionAddedDiffEvent(delta) { IsDependent = true } as IDiffEvent
+                ? new ConnectionAddedDiffEvent(delta) { IsDependent = true }
                 : new ConnectionRemovedDiffEvent(delta) { IsDependent = true };
         }
 

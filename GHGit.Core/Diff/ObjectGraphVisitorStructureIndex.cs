@@ -43,9 +43,7 @@ namespace GHGit.Core.Diff
 
             var split = path.Split(':');
             var indexLength = IsIndexed(path) ? 3 : 2; // [0]: or :
-            var v = string.Join(":", split.Take(split.Length - indexLength));
-
-            return v;
+            return string.Join(":", split.Take(split.Length - indexLength));
         }
 
         private static bool IsIndexed(string path)
