@@ -25,7 +25,7 @@ namespace GHGit.Core.Data.Graph
             // Add input data if it exists.
             if (inputs.Count() > 0)
             {
-                builder.AppendLine($"<td><table border=\"0\" cellborder=\"0\" cellspacing=\"0\">");
+                builder.AppendLine($"<td>{INNER_TABLE_HEADER}");
                 foreach (var input in inputs)
                 {
                     builder.AppendLine($"<tr><td port=\"{input.GetDotId()}\">{input.GetShortName()}</td></tr>");
