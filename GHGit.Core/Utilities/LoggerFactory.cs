@@ -44,7 +44,7 @@ namespace GHGit.Core.Utilities
             {
                 builder.ClearProviders();
                 builder.AddNLog();
-            }); ;
+            });
         }
 
         public static ILogger<T> CreateLogger<T>()
