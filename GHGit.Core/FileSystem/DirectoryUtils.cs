@@ -45,7 +45,7 @@ namespace GHGit.Core.FileSystem
                     Name = Path.GetFileName(path),
                     Type = isDir ? DirectoryItemType.Folder : DirectoryItemType.File
                 };
-                return dirItem is not null;
+                return true;
             }
         }
 

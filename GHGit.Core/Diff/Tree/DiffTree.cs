@@ -41,7 +41,7 @@ namespace GHGit.Core.Diff.Tree
       var dependencies = new List<(IEnumerable<string> parentPaths, IDiffEvent diffEvent)>();
 
       // loop through the diff events
-      foreach (var diffEvent in diffEvents.OrderBy(e => e.GetRank() + e.IsDependent.GetHashCode() * 10))
+      foreach (var diffEvent in diffEvents.OrderBy(e => e.GetRank() + (e.IsDependent ? 10 : 0)))
       {
         AddIndependentNode(diffEvent);
         
