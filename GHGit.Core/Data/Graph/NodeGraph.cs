@@ -1,6 +1,5 @@
 using GHGit.Core.Data.Specialized;
 using GHGit.Core.Diff;
-using GHGit.Core.Diff.Attributes;
 using GHGit.Core.Diff.Events;
 using System;
 using System.Collections.Generic;
@@ -18,9 +17,6 @@ namespace GHGit.Core.Data.Graph
         private const string NODEGRAPH_NAME = "NodeGraph";
 
         private readonly Dictionary<Guid, Node> _nodes = new Dictionary<Guid, Node>();
-
-        [VisitorIgnore]
-        public IEnumerable<Guid> Ids => _nodes.Keys;
 
         public Node this[Guid id] => _nodes[id];
 

@@ -105,7 +105,7 @@ namespace GHGit.Core.Diff.Tree
             {
                 if (!changeSet.TryGetValue(id, out var events)) continue;
 
-                if (!graph.Ids.Contains(id))
+                if (!graph.GetIds().Contains(id))
                 {
                     events.Clear();
                     continue;
