@@ -19,15 +19,15 @@ namespace GHGit.Core.Diff.Tree
     /// <returns>A DiffTree comparing the two archives</returns>
     public static DiffTree CreateDiff(VisualProgrammingArchive before, VisualProgrammingArchive after)
     {
-      var downwardEventStream = DiffEventFactory.CreateDiffEventStream(before, after);
+      var diffEvents = DiffEventFactory.CreateDiffEventStream(before, after);
       
-      return new DiffTree(downwardEventStream, before.Graph, after.Graph);
+      return new DiffTree(diffEvents, before.Graph, after.Graph);
     }
 
     public static async Task<DiffTree> CreateDiffAsync(VisualProgrammingArchive before, VisualProgrammingArchive after, CancellationToken cancellationToken)
     {
-      var downwardEventStream = await DiffEventFactory.CreateDiffEventStreamAsync(before, after, cancellationToken);
-      return new DiffTree(downwardEventStream, before.Graph, after.Graph);
+      var diffEvents = await DiffEventFactory.CreateDiffEventStreamAsync(before, after, cancellationToken);
+      return new DiffTree(diffEvents, before.Graph, after.Graph);
     }
   }
 }
