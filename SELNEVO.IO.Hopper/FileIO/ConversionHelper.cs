@@ -75,7 +75,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                     Taxon = script.Taxon,
                     Version = script.Version
                 };
-                ScriptChunkMonaco scm = new()
+                ScriptChunkMonaco scriptChunk = new()
                 {
                     LanguageSpec = spec,
                     Text = script.Text.ToBase64Encoded(),
@@ -84,7 +84,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                     MarshInputs = script.MarshInputs,
                     MarshOutputs = script.MarshOutputs
                 };
-                monaco.Script = scm;
+                monaco.Script = scriptChunk;
                 containerChunk = monaco;
             }
             else

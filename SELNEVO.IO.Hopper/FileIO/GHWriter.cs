@@ -103,8 +103,8 @@ public class GHWriter : IWriter
             var oldNode = oldGraph[id];
             var newNode = newGraph[id];
 
-            var comparer = ObjectComparer.Compare(oldNode, newNode);
-            var nonScriptingDeltas = comparer
+            var delta = ObjectComparer.Compare(oldNode, newNode);
+            var nonScriptingDeltas = delta
                                     .Deltas.Where(d => d.Name != "ComponentNode:Component")
                                     .Where(d => !d.Name.Contains("Script"))
                                     .Count();

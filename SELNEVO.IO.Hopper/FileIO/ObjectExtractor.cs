@@ -63,9 +63,9 @@ internal static class ObjectExtractor
         };
     }
 
-    internal static ScriptingComponentParamConverterData GetConverterData(this OutputParamChunk inputParam)
+    internal static ScriptingComponentParamConverterData GetConverterData(this OutputParamChunk outputParam)
     {
-        if (!ChunkBase.TryExtractFromChunk<ConverterDataChunk, OutputParamChunk>(inputParam, out var converterDataChunk))
+        if (!ChunkBase.TryExtractFromChunk<ConverterDataChunk, OutputParamChunk>(outputParam, out var converterDataChunk))
         {
             return null;
         }
@@ -170,13 +170,13 @@ internal static class ObjectExtractor
                 break;
             case ScriptingComponentType.V7CSharp:
             case ScriptingComponentType.V7VisualBasic:
-                if (!container.ExtractAllItems().TryGetValue("ScriptSource[-1]", out var scriptChunk))
+                if (!container.ExtractAllItems().TryGetValue("ScriptSource[-1]", out var scriptSource))
                 {
                     script = "";
                 }
                 else
                 {
-                    script = scriptChunk as string;
+                    script = scriptSource as string;
                 }
                 break;
             default:

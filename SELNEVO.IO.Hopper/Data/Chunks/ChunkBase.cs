@@ -374,22 +374,22 @@ internal abstract class ChunkBase
       return [];
     }
 
-    var stack = new List<T>(count);
+    var chunks = new List<T>(count);
 
     var i = 0;
 
     while (TryExtractChunk(key, i, out T? c))
     {
-      if (i != stack.Count)
+      if (i != chunks.Count)
       {
         throw new ArgumentException("Chunk collection index mismatch!");
       }
 
-      stack.Add(c!);
+      chunks.Add(c!);
       i++;
     }
 
-    return stack;
+    return chunks;
   }
 
   protected IEnumerable<T> ExtractChunkCollection<T>(int count) where T : ChunkBase, new()
@@ -440,14 +440,14 @@ internal abstract class ChunkBase
       return [];
     }
 
-    var stack = new List<GH_IO.Types.GH_Item>();
+    var items = new List<GH_IO.Types.GH_Item>();
 
-    while (TryExtractItem(name, stack.Count, out var i))
+    while (TryExtractItem(name, items.Count, out var i))
     {
-      stack.Add(i!);
+      items.Add(i!);
     }
 
-    return stack;
+    return items;
   }
 
   #endregion
