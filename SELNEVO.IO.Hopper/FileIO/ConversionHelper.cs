@@ -235,7 +235,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                             i.FileIndex,
                             i.GetPersistentDataUnchecked(),
                             i.GetConverterData(),
-                            (SortedDictionary<string, object>)i.Data!
+                            i.Data
                         );
                     }),
                 _ => component.InputParams.Select((InputParamObject i) =>
@@ -256,7 +256,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                             i.GetAttributeChunk(),
                             i.FileIndex,
                             i.GetPersistentDataUnchecked(),
-                            (SortedDictionary<string, object>)i.Data!
+                            i.Data
                         )
                     ),
             };
@@ -282,7 +282,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                         i.GetAttributeChunk(),
                         i.FileIndex,
                         i.GetConverterData(),
-                        (SortedDictionary<string, object>)i.Data!
+                        i.Data
                     );
                 }),
                 _ => component.OutputParams.Select((OutputParamObject i) =>
@@ -302,7 +302,7 @@ namespace SELNEVO.IO.Hopper.FileIO
                         i.Sources,
                         i.GetAttributeChunk(),
                         i.FileIndex,
-                        (SortedDictionary<string, object>)i.Data!
+                        i.Data
                     );
                 })
             };

@@ -71,7 +71,7 @@ internal abstract class ChunkBase
   {
     var items =
       new SortedDictionary<string, object>
-      (_chunk.Items.Select(i => new { Key = new IndexKey(i.Name, i.Index), Value = (object) i.InternalData })
+      (_chunk.Items.Select(i => new { Key = new IndexKey(i.Name, i.Index), Value = i.InternalData })
               .ToDictionary(t => t.Key.ToString(), t => t.Value));
 
     return items;
