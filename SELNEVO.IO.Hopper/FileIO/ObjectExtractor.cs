@@ -184,7 +184,7 @@ internal static class ObjectExtractor
         }
 
 
-        var node = new V7ScriptingComponent
+        return new V7ScriptingComponent
         {
             Id = container.InstanceId,
             ComponentId = definitionObject.Id,
@@ -205,8 +205,6 @@ internal static class ObjectExtractor
             InputIds = container.Parameters.InputIds,
             OutputIds = container.Parameters.OutputIds
         };
-
-        return node;
     }
 
     internal static V8ScriptingComponent ExtractScriptingComponent(
@@ -214,9 +212,7 @@ internal static class ObjectExtractor
         ScriptingComponentContainerChunkMonaco container,
         AttributeChunk attributes)
     {
-        var script = container.Script.Text.ExtractBase64EncodedText();
-
-        var node = new V8ScriptingComponent
+        return new V8ScriptingComponent
         {
             Id = container.InstanceId,
             ComponentId = definitionObject.Id,
@@ -237,8 +233,6 @@ internal static class ObjectExtractor
             InputIds = container.Parameters.InputIds,
             OutputIds = container.Parameters.OutputIds
         };
-
-        return node;
     }
 
     internal static ScriptingComponentObjectBase ExtractScriptingComponent(

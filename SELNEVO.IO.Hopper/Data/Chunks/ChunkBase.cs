@@ -69,12 +69,9 @@ internal abstract class ChunkBase
 
   internal SortedDictionary<string, object> ExtractAllItems()
   {
-    var items =
-      new SortedDictionary<string, object>
+    return new SortedDictionary<string, object>
       (_chunk.Items.Select(i => new { Key = new IndexKey(i.Name, i.Index), Value = i.InternalData })
               .ToDictionary(t => t.Key.ToString(), t => t.Value));
-
-    return items;
   }
 
   internal void OverwriteItemGeneric(object value, IndexKey key)
