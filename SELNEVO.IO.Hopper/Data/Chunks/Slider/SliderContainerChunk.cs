@@ -39,12 +39,6 @@ namespace SELNEVO.IO.Hopper.Data.Chunks.Slider
             get => ExtractChunkUnchecked<SliderChunk>(-1);
             set => OverrideChildChunk(value);
         }
-
-        public AttributeChunk Attributes
-        {
-            get => ExtractChunkUnchecked<AttributeChunk>(-1);
-            set => OverrideChildChunk(value);
-        }
         #endregion
     }
 }
