@@ -12,7 +12,7 @@ using SELNEVO.IO.Hopper.Data.Chunks.SolutionState;
 namespace SELNEVO.IO.Hopper.FileIO;
 
 /// <summary>
-/// Handle writing a <see cref="NodeGraph"/> to a <see cref="GH_VPArchive"/>.
+/// Handle writing a <see cref="GH_VPArchive"/> to a Grasshopper archive.
 /// </summary>
 public class GHWriter : IWriter
 {
@@ -119,7 +119,7 @@ public class GHWriter : IWriter
     }
 
     /// <summary>
-    /// Try to write a <see cref="NodeGraph"/> to a <see cref="GH_VPArchive"/>.
+    /// Try to write a <see cref="GH_VPArchive"/> to a file, after checking that it reads back alike.
     /// </summary>
     /// <returns>True if write was successful and false otherwise</returns>
     public bool TryWrite(VisualProgrammingArchive archive, string path)
@@ -140,7 +140,7 @@ public class GHWriter : IWriter
     }
 
     /// <summary>
-    /// Try to write a <see cref="NodeGraph"/> to a <see cref="GH_VPArchive"/> in a <see cref="MemoryStream"/>.
+    /// Try to write a <see cref="GH_VPArchive"/> to a <see cref="MemoryStream"/>.
     /// </summary>
     /// <returns>True if write was successful and false otherwise</returns>
     public bool TryWrite(VisualProgrammingArchive archive, MemoryStream ms)
@@ -159,7 +159,7 @@ public class GHWriter : IWriter
     }
 
     /// <summary>
-    /// Try to write a <see cref="NodeGraph"/> to a raw <see cref="GH_VPArchive"/>.
+    /// Try to write a <see cref="GH_VPArchive"/> to a file as raw bytes.
     /// </summary>
     /// <returns>True if write was successful and false otherwise</returns>
     public bool TryWriteBytes(VisualProgrammingArchive archive, string path)

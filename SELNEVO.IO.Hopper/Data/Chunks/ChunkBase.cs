@@ -138,7 +138,7 @@ internal abstract class ChunkBase
     OverrideKeyedItemCollection(key, values);
   }
 
-  //Used for writing a collection of Keyed Items (Guid, List<CentralObjectChunk>)
+  //Used for writing a collection of Keyed Items (e.g. Guids)
   protected void OverrideKeyedItemCollection<T>(string key, IEnumerable<T> values)
   {
     if (_chunk.ItemExists(key, 0) || _chunk.ItemExists(key, -1))

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {
     /// <summary>
-    /// Represents the Parameters section of a chunk for a Scripting Component
+    /// Represents the ParameterData of a component with variable params: its inputs and outputs
     /// </summary>
     internal class ParameterDataChunk : ChunkBase
     {

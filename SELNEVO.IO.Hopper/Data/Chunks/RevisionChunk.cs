@@ -3,7 +3,7 @@ using System;
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {
     /// <summary>
-    /// Represents a base chunk class for processing revisions in a Solution chunk
+    /// Represents one revision of a definition: its content and date
     /// </summary>
     internal class RevisionChunk : ChunkBase
     {

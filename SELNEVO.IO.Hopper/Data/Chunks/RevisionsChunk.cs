@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {
     /// <summary>
-    /// Represents a base chunk class for processing revisions in a Solution chunk
+    /// Lists the revisions of a definition
     /// </summary>
     internal class RevisionsChunk : ChunkBase
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace SELNEVO.IO.Hopper.Data.Chunks
 {
     /// <summary>
-    /// Represents the Component chunk section for a Scripting Component
+    /// Represents the Container of a component with variable params, kept in its ParameterData
     /// </summary>
     internal class VariableParamContainerChunk : ContainerChunk
     {

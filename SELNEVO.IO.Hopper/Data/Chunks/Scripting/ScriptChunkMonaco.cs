@@ -3,7 +3,7 @@
 namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
 {
     /// <summary>
-    /// Represents a Script chunk for the Monaco protocol
+    /// Represents the Script chunk of a component scripted in the Monaco editor
     /// </summary>
     internal class ScriptChunkMonaco : ChunkBase
     {

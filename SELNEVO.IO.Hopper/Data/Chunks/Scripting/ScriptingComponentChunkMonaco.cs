@@ -2,7 +2,7 @@
 namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
 {
     /// <summary>
-    /// Represents a Scripting Component for the Monaco protocol
+    /// Represents a Scripting Component scripted in the Monaco editor
     /// </summary>
     internal class ScriptingComponentChunkMonaco : ScriptingComponentChunkBase
     {

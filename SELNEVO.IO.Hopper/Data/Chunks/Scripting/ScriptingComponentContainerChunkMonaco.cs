@@ -6,7 +6,7 @@ namespace SELNEVO.IO.Hopper.Data.Chunks.Scripting
 {
     /// <summary>
     /// Wrapper for the Monaco Scripting Component chunk structure to handle marshalling the component chunk 
-    /// in from a GhGitParser output.
+    /// in from a Grasshopper archive.
     /// </summary>
     internal class ScriptingComponentContainerChunkMonaco : VariableParamContainerChunk
     {
