@@ -49,7 +49,7 @@ public class ComponentCanvasViewModel : ViewModelBase
                 CanvasParamModel[] arrIn = incomingParams.ToArray();
                 CanvasParamModel[] arrOut = outgoingParams.ToArray();
 
-                var cc = new CanvasComponentModel(
+                var componentModel = new CanvasComponentModel(
                         arrIn,
                         arrOut,
                         c.Component.Name,
@@ -57,12 +57,12 @@ public class ComponentCanvasViewModel : ViewModelBase
                         c.Component.Pivot,
                         c.Component.Bounds);
 
-                items = [cc, .. arrIn, .. arrOut];
+                items = [componentModel, .. arrIn, .. arrOut];
                 break;
 
             case NodeType.ParamNode:
-                var cp = new CanvasComponentModel(p.Param.Name, p.Param.NickName, p.Param.Pivot, p.Param.Bounds);
-                items = [cp];
+                var paramModel = new CanvasComponentModel(p.Param.Name, p.Param.NickName, p.Param.Pivot, p.Param.Bounds);
+                items = [paramModel];
                 break;
             default:
                 break;

@@ -118,11 +118,11 @@ public class DiffTreePanelViewModel : ViewModelBase
         => _removeSelectedDiffEventCommand;
 
 
-    private IDiffEventZoomService? _zoomAble;
+    private IDiffEventZoomService? _zoomService;
 
-    public void RegisterZoomable(IDiffEventZoomService zoomAble)
-        => _zoomAble = zoomAble;
+    public void RegisterZoomable(IDiffEventZoomService zoomService)
+        => _zoomService = zoomService;
 
     public ICommand ZoomSelectedCommand
-        => new RelayCommand(() => _zoomAble?.ZoomTo(SelectedItem));
+        => new RelayCommand(() => _zoomService?.ZoomTo(SelectedItem));
 }

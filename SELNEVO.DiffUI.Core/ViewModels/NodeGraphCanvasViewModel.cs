@@ -20,7 +20,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
         private GH_VPArchive _mainArchive;
         private GH_VPArchive _compareArchive;
-        private DiffTree _difTree;
+        private DiffTree _diffTree;
 
         private static IEnumerable<CanvasComponentContainer> ExtractComponents(GH_VPArchive archive)
         {
@@ -90,11 +90,11 @@ namespace SELNEVO.DiffUI.Core.ViewModels
 
         public void DrawDiffEvents(Graphics graphics, GraphicsExtensions.TryFindBounds tryFindBoundsFn)
         {
-            if (_difTree == null) { return; }
+            if (_diffTree == null) { return; }
 
-            foreach (var evnt in _difTree.GetRootNodes())
+            foreach (var diffEvent in _diffTree.GetRootNodes())
             {
-                graphics.DrawDiffEvent(evnt, _difTree.Before, _difTree.After, tryFindBoundsFn);
+                graphics.DrawDiffEvent(diffEvent, _diffTree.Before, _diffTree.After, tryFindBoundsFn);
             }
         }
 
@@ -156,7 +156,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
                         (float)ZoomPercentage));
                 if (_compareArchive != null)
                 {
-                    _difTree = DiffTreeFactory.CreateDiff(_compareArchive, _mainArchive);
+                    _diffTree = DiffTreeFactory.CreateDiff(_compareArchive, _mainArchive);
                 }
             }
         }
@@ -171,7 +171,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
                 _compareArchive = archive as GH_VPArchive;
                 if (_mainArchive != null)
                 {
-                    _difTree = DiffTreeFactory.CreateDiff(_compareArchive, _mainArchive);
+                    _diffTree = DiffTreeFactory.CreateDiff(_compareArchive, _mainArchive);
                 }
             }
         }

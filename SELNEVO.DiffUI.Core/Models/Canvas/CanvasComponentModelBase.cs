@@ -19,15 +19,15 @@ namespace SELNEVO.DiffUI.Core.Models.Canvas
 
         protected static System.Drawing.SizeF CalculateLayoutSize(System.Drawing.SizeF targetSize, System.Drawing.SizeF originalBounds)
         {
-            var num = originalBounds.Width / originalBounds.Height;
+            var aspectRatio = originalBounds.Width / originalBounds.Height;
             System.Drawing.SizeF sizeF;
-            if (num > 1.0)
+            if (aspectRatio > 1.0)
             {
-                sizeF = new System.Drawing.SizeF(targetSize.Width, targetSize.Width / num);
+                sizeF = new System.Drawing.SizeF(targetSize.Width, targetSize.Width / aspectRatio);
             }
             else
             {
-                sizeF = new System.Drawing.SizeF(targetSize.Height * num, targetSize.Height);
+                sizeF = new System.Drawing.SizeF(targetSize.Height * aspectRatio, targetSize.Height);
             }
             return sizeF;
         }
