@@ -16,7 +16,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
         // Properties ///////////////
         public DiffTreePanelViewModel DiffTree { get; set; }
         public ComponentCanvasViewModel Canvas { get; set; } = new ComponentCanvasViewModel();
-        public NodeGraphCanvasViewModel Canvas2 { get; set; } = new NodeGraphCanvasViewModel();
+        public NodeGraphCanvasViewModel NodeGraphCanvas { get; set; } = new NodeGraphCanvasViewModel();
 
         // Constructors ////////////
         public MainViewModel()
@@ -55,7 +55,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
                 return;
             }
 
-            Canvas2.CompareFilePath = path;
+            NodeGraphCanvas.CompareFilePath = path;
         }
     }
 }

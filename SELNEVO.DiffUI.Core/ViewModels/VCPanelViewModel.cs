@@ -151,7 +151,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             UpdateTrackedItems(_repo);
         }
 
-        public RelayCommand RelayCommand => new(Push);
+        public RelayCommand PushCommand => new(Push);
 
         private ICommand[] GetCommitCommands()
         {
