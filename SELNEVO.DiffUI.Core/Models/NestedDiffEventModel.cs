@@ -3,7 +3,6 @@ namespace SELNEVO.DiffUI.Core.Models
     public class NestedDiffEventModel : DiffEventModel
     {
         private readonly GHGit.Core.Diff.Tree.DiffTree _tree;
-        private readonly GHGit.Core.Diff.Events.IDiffEvent _model;
         private System.Collections.Generic.IEnumerable<GHGit.Core.Diff.Events.IDiffEvent> _children;
         protected string _name;
         public string NickName;
@@ -26,18 +25,12 @@ namespace SELNEVO.DiffUI.Core.Models
             }
         }
 
-        public GHGit.Core.Diff.Events.IDiffEvent Model
-        {
-            get { return _model; }
-        }
-
         public NestedDiffEventModel(GHGit.Core.Diff.Events.IDiffEvent diffEvent, GHGit.Core.Diff.Tree.DiffTree tree, bool hasParent = false)
             : base(diffEvent)
         {
             _canHaveChildren = true;
             _canExpand = true;
             _tree = tree;
-            _model = diffEvent;
             HasParent = hasParent;
             GHGit.Core.Diff.Events.DiffEventExtensions.GetName(diffEvent, tree.Before, tree.After, out _name, out NickName);
         }

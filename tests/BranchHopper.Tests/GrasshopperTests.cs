@@ -280,7 +280,7 @@ namespace BranchHopper.Tests
             Assert.Equal(sidebar.Versions, listed);
 
             var tree = sidebar.DiffTree.ViewModel;
-            tree.SelectedItem = tree.DiffEvents.Single(e => e.Model.EventType == DiffEventType.ComponentAdded);
+            tree.SelectedItem = tree.DiffEvents.Single(e => e.DiffEvent.EventType == DiffEventType.ComponentAdded);
             tree.RemoveSelectedDiffEventCommand.Execute(null);
             Assert.False(Instances.ActiveCanvas.Document.Has(Sample.Extra));
             Assert.Equal(7, sidebar.DiffTree.ViewModel.DiffEvents.Count);
