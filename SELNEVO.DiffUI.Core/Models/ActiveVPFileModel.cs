@@ -158,8 +158,7 @@ namespace SELNEVO.DiffUI.Core.Models
                 _logger.Log(LogLevel.Error, "Failed to read on-disk content of " + ActiveFileLocation.FileName);
                 return null;
             }
-            var diff = DiffTreeFactory.CreateDiff(diskVersion, inMemoryVersion);
-            return diff;
+            return DiffTreeFactory.CreateDiff(diskVersion, inMemoryVersion);
         }
         private async Task<DiffTree> GetWorkingCopyChangesComparedToOnDiskAsync(GH_VPArchive inMemoryVersion)
         {
@@ -187,8 +186,7 @@ namespace SELNEVO.DiffUI.Core.Models
                 _logger.Log(LogLevel.Error, "Failed to read content of " + version.Name);
                 return null;
             }
-            var diff = DiffTreeFactory.CreateDiff(gitVersion, inMemoryVersion);
-            return diff;
+            return DiffTreeFactory.CreateDiff(gitVersion, inMemoryVersion);
         }
         private async Task<DiffTree> GetWorkingCopyChangesComparedToVersionAsync(GH_VPArchive inMemoryVersion, GHFileVersionViewModel version)
         {

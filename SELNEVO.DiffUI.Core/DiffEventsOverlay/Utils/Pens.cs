@@ -4,10 +4,9 @@ namespace SELNEVO.DiffUI.Core.DiffEventsOverlay.Utils
     {
         private static System.Drawing.Pen CreateDashedPen(System.Drawing.Color color, float width)
         {
-            var dashValues = new float[] { 10f, 5f, 5f, 5f };
             return new System.Drawing.Pen(color, width)
             {
-                DashPattern = dashValues,
+                DashPattern = new float[] { 10f, 5f, 5f, 5f },
                 DashCap = System.Drawing.Drawing2D.DashCap.Round
             };
         }

@@ -46,7 +46,6 @@ namespace SELNEVO.DiffUI.Core.Models.Canvas
             var originalOnScreenSize = CalculateLayoutSize(targetSize, _originalBounds.Size);
             LayoutSize = originalOnScreenSize;
 
-            OutlineData = CanvasUtilities.CreateRoundedRectanglePathData(originalOnScreenSize, CORNER_RADIUS, topLeft);
             OutlineData = CanvasUtilities.CreateRoundedRectanglePathData(originalOnScreenSize, CORNER_RADIUS, System.Drawing.PointF.Empty);
 
             var paramColumnWidth = GetParamsColumnWidth(originalOnScreenSize.Width);

@@ -20,16 +20,14 @@ namespace SELNEVO.DiffUI.Core.Models.Canvas
         protected static System.Drawing.SizeF CalculateLayoutSize(System.Drawing.SizeF targetSize, System.Drawing.SizeF originalBounds)
         {
             var aspectRatio = originalBounds.Width / originalBounds.Height;
-            System.Drawing.SizeF sizeF;
             if (aspectRatio > 1.0)
             {
-                sizeF = new System.Drawing.SizeF(targetSize.Width, targetSize.Width / aspectRatio);
+                return new System.Drawing.SizeF(targetSize.Width, targetSize.Width / aspectRatio);
             }
             else
             {
-                sizeF = new System.Drawing.SizeF(targetSize.Height * aspectRatio, targetSize.Height);
+                return new System.Drawing.SizeF(targetSize.Height * aspectRatio, targetSize.Height);
             }
-            return sizeF;
         }
     }
 }

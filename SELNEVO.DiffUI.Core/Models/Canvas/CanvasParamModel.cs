@@ -11,7 +11,6 @@ namespace SELNEVO.DiffUI.Core.Models.Canvas
 
         public override void CalculateLayout(System.Drawing.SizeF targetSize, System.Drawing.PointF topLeft)
         {
-            var originalOnScreenSize = CalculateLayoutSize(targetSize, _originalBounds.Size);
             OutlineData = CanvasUtilities.CreateCirclePathData(targetSize, System.Drawing.PointF.Empty);
             TopLeft = topLeft;
             IsVisible = true;
