@@ -15,7 +15,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             _model = model;
         }
 
-        // Public accessors of model proeprites
+        // Public accessors of model properties
         public string Name => _model.Name;
         public IDiffEvent DiffEvent => _model.DiffEvent;
         public bool IsExpanded
