@@ -22,10 +22,10 @@ public class ComponentCanvasViewModel : ViewModelBase
     private static IEnumerable<CanvasItemModelBase> CreateModels(ComponentAddedDiffEvent diffEvent, NodeGraph after)
     {
         IEnumerable<CanvasItemModelBase> items = Enumerable.Empty<CanvasItemModelBase>();
-        switch (diffEvent.After.GetNodeType(out ParamNode? p, out ComponentNode? c))
+        switch (diffEvent.After.GetNodeType(out ParamNode? paramNode, out ComponentNode? componentNode))
         {
             case NodeType.ComponentNode:
-                var incomingParams = after.GetIncomingNodes(c)
+                var incomingParams = after.GetIncomingNodes(componentNode)
                     .Cast<ParamNode>()
                     .OrderBy(p => p.Param.FileIndex)
                     .Select(p => new CanvasParamModel(
@@ -36,7 +36,7 @@ public class ComponentCanvasViewModel : ViewModelBase
                     );
 
 
-                var outgoingParams = after.GetOutgoingNodes(c)
+                var outgoingParams = after.GetOutgoingNodes(componentNode)
                     .Cast<ParamNode>()
                     .OrderBy(p => p.Param.FileIndex)
                     .Select(p => new CanvasParamModel(
@@ -52,16 +52,16 @@ public class ComponentCanvasViewModel : ViewModelBase
                 var componentModel = new CanvasComponentModel(
                         arrIn,
                         arrOut,
-                        c.Component.Name,
-                        c.Component.NickName,
-                        c.Component.Pivot,
-                        c.Component.Bounds);
+                        componentNode.Component.Name,
+                        componentNode.Component.NickName,
+                        componentNode.Component.Pivot,
+                        componentNode.Component.Bounds);
 
                 items = [componentModel, .. arrIn, .. arrOut];
                 break;
 
             case NodeType.ParamNode:
-                var paramModel = new CanvasComponentModel(p.Param.Name, p.Param.NickName, p.Param.Pivot, p.Param.Bounds);
+                var paramModel = new CanvasComponentModel(paramNode.Param.Name, paramNode.Param.NickName, paramNode.Param.Pivot, paramNode.Param.Bounds);
                 items = [paramModel];
                 break;
             default:
