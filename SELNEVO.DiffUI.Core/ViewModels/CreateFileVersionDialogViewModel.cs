@@ -123,7 +123,7 @@ public class CreateFileVersionDialogViewModel : ObservableObject
         CloseRequested?.Invoke(null, EventArgs.Empty);
     }
 
-    public ICommand OkCommand => new RelayCommand(Ok, () => !string.IsNullOrWhiteSpace(NewVersionName) | !string.IsNullOrWhiteSpace(_versionNameFallback));
+    public ICommand OkCommand => new RelayCommand(Ok, () => !string.IsNullOrWhiteSpace(NewVersionName) || !string.IsNullOrWhiteSpace(_versionNameFallback));
 
     private void Cancel()
     {
