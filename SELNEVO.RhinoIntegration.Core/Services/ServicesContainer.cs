@@ -17,10 +17,10 @@ namespace SELNEVO.RhinoIntegration.Core.Services
     {
         private readonly IServiceCollection _services;
 
-        public ServicesContainer(Action<IServiceCollection> injectAdditionalServcicesFn = null)
+        public ServicesContainer(Action<IServiceCollection> injectAdditionalServicesFn = null)
         {
             var services = InitializeServices();
-            injectAdditionalServcicesFn?.Invoke(services);
+            injectAdditionalServicesFn?.Invoke(services);
             _services = services;
         }
 

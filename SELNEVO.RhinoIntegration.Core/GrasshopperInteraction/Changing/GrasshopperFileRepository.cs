@@ -68,7 +68,7 @@ public static class GrasshopperFileRepository
         var activeDoc = Instances.ActiveCanvas.Document;
         var newDoc = state.ActiveDocUnsavedVersion.ExtractInternalArchive().ToGhDocument();
         
-        state.StartModifyActiveDocUnObserved();
+        state.StartModifyActiveDocUnobserved();
         var success = Replace(activeDoc, newDoc, true);
         state.EndModifyActiveDocUnobserved();
         

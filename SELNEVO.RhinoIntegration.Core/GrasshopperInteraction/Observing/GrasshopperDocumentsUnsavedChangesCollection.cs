@@ -25,7 +25,7 @@ public class GrasshopperDocumentsUnsavedChangesCollection
         return foundTrackedDocument.DocObserver;
     }
 
-    internal GrasshopperDocumentChanges? GetUnsavedChanged(GH_Document doc)
+    internal GrasshopperDocumentChanges? GetUnsavedChanges(GH_Document doc)
     {
         if (!TryFind(doc, out var foundTrackedDocument))
             return null;

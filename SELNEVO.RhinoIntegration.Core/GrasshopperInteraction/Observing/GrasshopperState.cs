@@ -46,9 +46,9 @@ public class GrasshopperState
 
     private GH_Document? GetActiveDocument() => Instances.ActiveCanvas?.Document;
     private GrasshopperDocumentChanges? GetActiveDocumentUnsavedChanges()
-        => _documentsUnsavedChangesCollection.GetUnsavedChanged(GetActiveDocument());
+        => _documentsUnsavedChangesCollection.GetUnsavedChanges(GetActiveDocument());
 
-    internal void StartModifyActiveDocUnObserved()
+    internal void StartModifyActiveDocUnobserved()
     {
         var currentChanges = GetActiveDocumentUnsavedChanges();
 
