@@ -82,10 +82,10 @@ namespace SELNEVO.RhinoIntegration.Core.Drawing
             }
         }
 
-        private static PointF GetPivot(IGH_Param ghParam, bool left = true)
+        private static PointF GetPivot(IGH_Param ghParam, bool isSource = true)
         {
             return ghParam.Attributes.IsTopLevel
-                ? left 
+                ? isSource 
                     ? ghParam.Attributes.Bounds.RightCenter() 
                     : ghParam.Attributes.Bounds.LeftCenter()
                 : ghParam.Attributes.Pivot;

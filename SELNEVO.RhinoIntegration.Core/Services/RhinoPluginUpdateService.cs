@@ -101,8 +101,8 @@ namespace SELNEVO.RhinoIntegration.Core.Services
         {
             try
             {
-                string newerVersion = GetLatestVersion();
-                var newVersion = ParseToVersion(newerVersion);
+                string latestVersion = GetLatestVersion();
+                var newVersion = ParseToVersion(latestVersion);
                 var oldVersion = ParseToVersion(currentVersion);
                 return newVersion> oldVersion;
             }

@@ -18,15 +18,15 @@ public class GrasshopperMenuObserver
 
     private static ToolStripMenuItem? GetMenuHeader(GrasshopperNativeMenu menu)
     {
-        var doc = Instances.DocumentEditor;
+        var editor = Instances.DocumentEditor;
 
-        if (doc.Handle == IntPtr.Zero ||
-            doc.Controls.Count == 0)
+        if (editor.Handle == IntPtr.Zero ||
+            editor.Controls.Count == 0)
         {
             return null;
         }
 
-        return doc.Controls
+        return editor.Controls
             .OfType<GH_MenuStrip>()
             .SelectMany(m => m.Items.Cast<ToolStripMenuItem>())
             .OfType<ToolStripMenuItem>()
