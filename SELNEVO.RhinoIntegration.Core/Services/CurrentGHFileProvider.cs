@@ -14,7 +14,7 @@ using SELNEVO.RhinoIntegration.Core.Extensions;
 namespace SELNEVO.RhinoIntegration.Core.Services
 {
     /// <remarks>
-    /// This is set to the actively opened document by the GrasshopperRuntime class.
+    /// This is set to the actively opened document by the GrasshopperState class.
     /// </remarks>
     public class CurrentGHFileProvider : ICurrentVPRepositoryProvider, IExternallyOpenedVPFile
     {

@@ -45,8 +45,8 @@ namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.UserInterface
                 .Select(cmi => cmi.CustomMenu);
         }
 
-        /// <param name="mainHeader">The rhino menu header where this button will be inserted</param>
-        /// <param name="dropDownName">(Optional) The name of the rhino menu dropdown where the button will be inserted, ie "Edit". Pass EMPTY for items on the header directly</param>
+        /// <param name="mainHeader">The Grasshopper menu header where this button will be inserted</param>
+        /// <param name="dropDownName">(Optional) The name of the Grasshopper menu dropdown where the button will be inserted, ie "Edit". Pass EMPTY for items on the header directly</param>
         /// <param name="menuName">The name of this button</param>
         /// <param name="icon">(Optional) The icon for this button</param>
         /// <returns>The created button</returns>
