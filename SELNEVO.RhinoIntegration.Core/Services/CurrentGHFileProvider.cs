@@ -59,7 +59,7 @@ namespace SELNEVO.RhinoIntegration.Core.Services
             {
                 return null;
             }
-            VPRepository.TryInitialize(Path.GetDirectoryName(_doc?.FilePath), out VPRepository repository);
+            VPRepository.TryInitialize(Path.GetDirectoryName(_doc.FilePath), out VPRepository repository);
             return repository;
         }
 

@@ -73,7 +73,7 @@ namespace SELNEVO.RhinoIntegration.Core.UIWrappers
         /// data context is not of the specified type.</returns>
         public T GetDataContext<T>() where T : class
         {
-            return ((BindableWidget)Content).DataContext as T;
+            return Content.DataContext as T;
         }
 
         /// <summary>

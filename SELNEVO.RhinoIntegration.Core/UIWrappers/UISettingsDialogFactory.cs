@@ -18,8 +18,7 @@ namespace SELNEVO.RhinoIntegration.Core.UIWrappers
         public IDialog CreateDialog()
         {
             var control = new UIOverlaySettingsDialog();
-            UIOverlaySettingsViewModel viewModel = serviceProvider.GetRequiredService<UIOverlaySettingsViewModel>();
-            control.DataContext = viewModel;
+            control.DataContext = serviceProvider.GetRequiredService<UIOverlaySettingsViewModel>();
             return new UISettingsDialogWrapper(control);
         }
     }

@@ -16,8 +16,7 @@ namespace SELNEVO.RhinoIntegration.Core.UIWrappers
         public IDialog CreateDialog()
         {
             var control = new UserInfoDialog();
-            UserInfoViewModel viewModel = serviceProvider.GetRequiredService<UserInfoViewModel>();
-            control.DataContext = viewModel;
+            control.DataContext = serviceProvider.GetRequiredService<UserInfoViewModel>();
             return new UserInfoDialogWrapper(control);
         }
     }

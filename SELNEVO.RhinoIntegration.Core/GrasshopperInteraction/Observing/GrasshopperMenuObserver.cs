@@ -29,7 +29,6 @@ public class GrasshopperMenuObserver
         return editor.Controls
             .OfType<GH_MenuStrip>()
             .SelectMany(m => m.Items.Cast<ToolStripMenuItem>())
-            .OfType<ToolStripMenuItem>()
             .Where(mi => mi != null && mi.Text == menu.ToString())
             .FirstOrDefault();
     }
