@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace SELNEVO.GitIntegration.DataAccess
 {
-  public static class IVersionedFilesRepositoryFactory
+  public static class VersionedFilesRepositoryFactory
   {
     public static IVersionedFilesRepository CreateInstance(IUserInfoService userInfoService)
     {

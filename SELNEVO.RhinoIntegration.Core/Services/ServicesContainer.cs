@@ -40,7 +40,7 @@ namespace SELNEVO.RhinoIntegration.Core.Services
             // My Services
             serviceCollection
                 .AddSingleton(provider =>
-                    IVersionedFilesRepositoryFactory.CreateInstance(provider.GetRequiredService<IUserInfoService>()))
+                    VersionedFilesRepositoryFactory.CreateInstance(provider.GetRequiredService<IUserInfoService>()))
                 .AddTransient<ITimeBombService>(_ => new TimeBombService(new DateTime(2025, 6, 1)))
                 .AddSingleton<IUpdateService, RhinoPluginUpdateService>()
                 .AddSingleton<ILicenseDialogService, SELNEVO.DiffUI.EtoCore.Services.LicenseDialogService>()

@@ -201,7 +201,7 @@ namespace BranchHopper.Tests
         {
             var repo = GitTests.NewRepository(out var folder);
             var host = new Host { Repo = repo, RelativePath = "sample.gh" };
-            var versions = IVersionedFilesRepositoryFactory.CreateInstance(host);
+            var versions = VersionedFilesRepositoryFactory.CreateInstance(host);
             var dialog = new CreateFileVersionDialogViewModel(host, versions);
             var closed = 0;
             dialog.CloseRequested += (s, e) => closed++;
@@ -226,7 +226,7 @@ namespace BranchHopper.Tests
         {
             var repo = GitTests.NewRepository(out var folder);
             var host = new Host();
-            var versions = IVersionedFilesRepositoryFactory.CreateInstance(host);
+            var versions = VersionedFilesRepositoryFactory.CreateInstance(host);
             var dialog = new ExportFileVersionDialogViewModel(host, NullLogger.Instance)
             {
                 Versions = new(versions.ReadAll(repo, "sample.gh").Select(v => new GHFileVersionViewModel(v, versions, repo)))

@@ -232,7 +232,7 @@ namespace BranchHopper.Tests
         public void FileVersionsAreCreatedListedReadAndMadeActive()
         {
             var repo = NewRepository(out var folder);
-            var versions = IVersionedFilesRepositoryFactory.CreateInstance(new UserInfo());
+            var versions = VersionedFilesRepositoryFactory.CreateInstance(new UserInfo());
             var file = Path.Combine(folder, "sample.gh");
             File.WriteAllText(Path.Combine(folder, "notes.txt"), "unversioned");
             new Sample { SliderValue = 1 }.Save(file);

@@ -113,7 +113,7 @@ namespace BranchHopper.Tests
         {
             var repo = GitTests.NewRepository(out var folder);
             var host = new Host();
-            var versions = IVersionedFilesRepositoryFactory.CreateInstance(host);
+            var versions = VersionedFilesRepositoryFactory.CreateInstance(host);
             var target = Path.Combine(Sample.TempFolder(), "export.gh");
             host.Files.Enqueue(target);
             var service = new ExportFileVersionService(new ExportFileVersionDialogViewModel(host, NullLogger.Instance));
@@ -134,7 +134,7 @@ namespace BranchHopper.Tests
         {
             var repo = GitTests.NewRepository(out var folder);
             var host = new Host { Repo = repo, RelativePath = "sample.gh" };
-            var versions = IVersionedFilesRepositoryFactory.CreateInstance(host);
+            var versions = VersionedFilesRepositoryFactory.CreateInstance(host);
             var service = new CreateNewFileVersionService(new CreateFileVersionDialogViewModel(host, versions));
 
             new Sample { SliderValue = 1 }.Save(Path.Combine(folder, "sample.gh"));
