@@ -9,7 +9,7 @@ namespace SELNEVO.GitIntegration.DataAccess
         VersionedFile Read(VPRepository repo, FileVersion version);
         IEnumerable<FileVersion> ReadAll(VPRepository repo, string path);
         FileVersion Create(VPRepository repo, string path, string name);
-        FileVersion? TryGetActiveVersion(VPRepository repo, string name);
+        FileVersion? TryGetActiveVersion(VPRepository repo, string path);
         bool TryMakeVersionActive(VPRepository repo, FileVersion version);
     }
 }

@@ -50,9 +50,9 @@ namespace SELNEVO.GitIntegration.DataAccess
       return repo.GetAllVersions(path);
     }
 
-    FileVersion? IVersionedFilesRepository.TryGetActiveVersion(VPRepository repo, string name)
+    FileVersion? IVersionedFilesRepository.TryGetActiveVersion(VPRepository repo, string path)
     {
-      return repo.GetAllVersions(name).Cast<FileVersion?>().FirstOrDefault();
+      return repo.GetAllVersions(path).Cast<FileVersion?>().FirstOrDefault();
     }
 
     bool IVersionedFilesRepository.TryMakeVersionActive(VPRepository repo, FileVersion version)
