@@ -147,7 +147,7 @@ namespace SELNEVO.GitIntegration.Data
     public IEnumerable<ChangedItem> GetChangedItems()
     {
       if (!IsValid) return Enumerable.Empty<ChangedItem>();
-      var temp = new List<ChangedItem>();
+      var changes = new List<ChangedItem>();
       using (var repo = new Repository(_path))
       {
         Tree headTree;
@@ -164,11 +164,11 @@ namespace SELNEVO.GitIntegration.Data
         
         foreach (var item in repo.Diff.Compare<TreeChanges>(headTree, DiffTargets.WorkingDirectory))
         {
-          temp.Add(GetChanges(repo, item));
+          changes.Add(GetChanges(repo, item));
         }
       }
 
-      return temp;
+      return changes;
     }
     
     internal IEnumerable<FileVersion> GetAllVersions(string relFilePath)
@@ -177,10 +177,10 @@ namespace SELNEVO.GitIntegration.Data
       using (var repo = new Repository(_path))
       {
         result = repo.Commits.QueryBy(relFilePath, new CommitFilter {SortBy = CommitSortStrategies.Topological})
-          .Select(fv => new FileVersion
+          .Select(entry => new FileVersion
           {
-            Name = fv.Commit.MessageShort,
-            Sha1 = fv.Commit.Sha,
+            Name = entry.Commit.MessageShort,
+            Sha1 = entry.Commit.Sha,
             RelativeFilePath = relFilePath
           })
           .ToList();
@@ -254,9 +254,9 @@ namespace SELNEVO.GitIntegration.Data
       if (string.IsNullOrEmpty(baseBranch) || !LocalBranches.Contains(baseBranch)) return false;
       using (var repo = new Repository(_path))
       {
-        Branch local;
+        Branch source;
         try {
-          local = repo.Branches[baseBranch];
+          source = repo.Branches[baseBranch];
         }
         catch (Exception e)
         {
@@ -264,8 +264,8 @@ namespace SELNEVO.GitIntegration.Data
           return false;
         }
 
-        if (local == null) return false;
-        var result = repo.CreateBranch(newBranch, local.Tip);
+        if (source == null) return false;
+        var result = repo.CreateBranch(newBranch, source.Tip);
         if (checkout)
         {
           CurrentBranch = Commands.Checkout(repo, result).FriendlyName;
@@ -490,9 +490,9 @@ namespace SELNEVO.GitIntegration.Data
                 changedTrees1.Add(modTree.Path, modTree);
               }
 
-              foreach (var addTree in treeChanges2.Modified)
+              foreach (var modTree in treeChanges2.Modified)
               {
-                changedTrees2.Add(addTree.Path, addTree);
+                changedTrees2.Add(modTree.Path, modTree);
               }
 
               foreach (var filename in changedTrees1.Keys.Where(changedTrees2.ContainsKey))
