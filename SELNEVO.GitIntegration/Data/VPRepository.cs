@@ -130,13 +130,10 @@ namespace SELNEVO.GitIntegration.Data
         }
 
         oldBlob.GetContentStream().CopyTo(oldStream);
-        reader.TryReadStream(oldStream, out VisualProgrammingArchive oldVp);
-        reader.TryReadStream(newStream, out VisualProgrammingArchive newVp);
-        var oldArchive = oldVp as GH_VPArchive;
-        var newArchive = newVp as GH_VPArchive;
+        reader.TryReadStream(oldStream, out VisualProgrammingArchive oldArchive);
+        reader.TryReadStream(newStream, out VisualProgrammingArchive newArchive);
         var diffTree = new DiffTree(DiffEventFactory.CreateDiffEventStream(oldArchive, newArchive), oldArchive.Graph, newArchive.Graph);
-        var change = new ChangedItem(item.Path, diffTree);
-        return change;
+        return new ChangedItem(item.Path, diffTree);
 
       }
       return new ChangedItem(item.Path, null);
@@ -173,10 +170,9 @@ namespace SELNEVO.GitIntegration.Data
     
     internal IEnumerable<FileVersion> GetAllVersions(string relFilePath)
     {
-      var result = new List<FileVersion>();
       using (var repo = new Repository(_path))
       {
-        result = repo.Commits.QueryBy(relFilePath, new CommitFilter {SortBy = CommitSortStrategies.Topological})
+        return repo.Commits.QueryBy(relFilePath, new CommitFilter {SortBy = CommitSortStrategies.Topological})
           .Select(entry => new FileVersion
           {
             Name = entry.Commit.MessageShort,
@@ -185,8 +181,6 @@ namespace SELNEVO.GitIntegration.Data
           })
           .ToList();
       }
-
-      return result;
     }
 
     internal VersionedFile GetVersionedFile(FileVersion version)
@@ -277,8 +271,7 @@ namespace SELNEVO.GitIntegration.Data
     
     private static string CommitChanges(Repository repo, string commitMessage, Signature signature)
     {
-      var result = repo.Commit(commitMessage, signature, signature);
-      return result.Sha;
+      return repo.Commit(commitMessage, signature, signature).Sha;
     }
     
       public string CommitChanges(string commitMessage, string name, string email)
@@ -362,12 +355,10 @@ namespace SELNEVO.GitIntegration.Data
       
       public bool HasStagedChanges()
       {
-        bool result = false;
         using (var repo = new Repository(_path))
         { 
-          result = HasStagedChanges(repo);
+          return HasStagedChanges(repo);
         }
-        return result;
       }
 
       public void StashChanges(string name, string email)
