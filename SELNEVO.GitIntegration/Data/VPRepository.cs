@@ -496,7 +496,7 @@ namespace SELNEVO.GitIntegration.Data
                 var change1 = GetChanges(repo, changedTrees1[filename], out TreePatch patch1,
                   out GH_VPArchive archive);
                 var change2 = GetChanges(repo, changedTrees2[filename], out TreePatch patch2,
-                  out GH_VPArchive archive2);
+                  out _);
                 if (!patch1.TryMerge(patch2)){
                   throw new ArgumentException($"Failed to merge {change1} and {change2}!");
                 }
