@@ -30,7 +30,7 @@ internal class IndexKey
 
   readonly int _index = -1;
 
-  static Regex _parser = new Regex(@"(\S*)(\[-?\d*\])");
+  static Regex _parser = new Regex(@"(\S*)(\[-?\d+\])");
 
   #endregion
 

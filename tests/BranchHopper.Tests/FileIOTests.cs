@@ -1,8 +1,11 @@
+using System.Drawing;
 using GHGit.Core.Data;
 using GHGit.Core.Data.Graph;
 using GHGit.Core.Data.Specialized.V7;
 using GHGit.Core.Data.Specialized.V8;
 using SELNEVO.IO.Hopper.Data;
+using SELNEVO.IO.Hopper.Data.Chunks;
+using SELNEVO.IO.Hopper.Data.Chunks.SolutionState;
 using SELNEVO.IO.Hopper.FileIO;
 using Xunit;
 
@@ -71,6 +74,23 @@ namespace BranchHopper.Tests
             Assert.Equal("A = x;", ((V8ScriptingComponent)((ComponentNode)fromFile.Graph[Sample.Cs]).Component).Script.Text);
             Assert.Equal(new[] { Sample.Panel, Sample.Slider }, fromFile.Graph.GetIncomingNodes(Sample.AddA).Select(n => n.Id));
             Assert.Equal("Overview", ((GH_VPArchive)fromFile).NamedViews.Single().Name);
+        }
+
+        [Fact]
+        public void ChunksReplaceTheirItemsAndRefuseKeysWithoutAnIndex()
+        {
+            var attributes = new AttributeChunk(new RectangleF(10, 10, 40, 20), new PointF(30, 20));
+            attributes.Pivot = new PointF(10, 10);
+            Assert.Equal(PointF.Empty, attributes.Pivot);
+
+            var state = new StateChunk();
+            state.OverwriteItemGeneric(Guid.NewGuid(), "ID");
+            state.Ids = new[] { Sample.Add };
+            Assert.Equal(new[] { "ID[0]" }, state.ExtractAllItems().Keys);
+
+            Assert.False(IndexKey.TryParse("Value[]", out _) || IndexKey.TryParse("Value[-]", out _));
+            Assert.True(IndexKey.TryParse("Value[-1]", out var key));
+            Assert.Equal(("Value", -1), (key.Key, key.Index));
         }
     }
 }

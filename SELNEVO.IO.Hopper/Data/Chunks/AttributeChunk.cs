@@ -51,6 +51,8 @@ internal class AttributeChunk : ChunkBase
 
   protected void SetPivot(PointF pivot)
   {
+    _chunk.RemoveItem(PIVOT_ITEM_KEY);
+
     if (Bounds == default || pivot == default)
     {
       return;

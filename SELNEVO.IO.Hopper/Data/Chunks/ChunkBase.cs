@@ -143,6 +143,7 @@ internal abstract class ChunkBase
   {
     if (_chunk.ItemExists(key, 0) || _chunk.ItemExists(key, -1))
     {
+      _chunk.RemoveItem(key, -1);
       RemoveItems(key);
     }
 
