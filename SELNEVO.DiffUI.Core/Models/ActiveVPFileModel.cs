@@ -129,6 +129,7 @@ namespace SELNEVO.DiffUI.Core.Models
             if(openedEditorFile == null)
             {
                 WorkingCopyChanges = new DiffTree();
+                return;
             }
             try
             {
@@ -141,8 +142,9 @@ namespace SELNEVO.DiffUI.Core.Models
                     WorkingCopyChanges = await GetWorkingCopyChangesComparedToVersionAsync(openedEditorFile, version);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "Failed to compute the working copy changes");
                 WorkingCopyChanges = new DiffTree();
             }
         }
@@ -156,7 +158,7 @@ namespace SELNEVO.DiffUI.Core.Models
             if(!reader.TryReadFile(Path.Combine(ActiveFileLocation.DirectoryPath, ActiveFileLocation.FileName), out var diskVersion))
             {
                 _logger.Log(LogLevel.Error, "Failed to read on-disk content of " + ActiveFileLocation.FileName);
-                return null;
+                return new DiffTree();
             }
             return DiffTreeFactory.CreateDiff(diskVersion, inMemoryVersion);
         }
@@ -170,7 +172,7 @@ namespace SELNEVO.DiffUI.Core.Models
             if (!reader.TryReadFile(Path.Combine(ActiveFileLocation.DirectoryPath, ActiveFileLocation.FileName), out var diskVersion))
             {
                 _logger.Log(LogLevel.Error, "Failed to read on-disk content of " + ActiveFileLocation.FileName);
-                return null;
+                return new DiffTree();
             }
             _diffTreeTaskManager.AddCompareJob(inMemoryVersion.ArchiveId, diskVersion, inMemoryVersion);
             return await _diffTreeTaskManager.GetCurrentResultAsync(inMemoryVersion.ArchiveId);
@@ -184,7 +186,7 @@ namespace SELNEVO.DiffUI.Core.Models
             if(!reader.TryReadStream(stream, out var gitVersion))
             {
                 _logger.Log(LogLevel.Error, "Failed to read content of " + version.Name);
-                return null;
+                return new DiffTree();
             }
             return DiffTreeFactory.CreateDiff(gitVersion, inMemoryVersion);
         }
@@ -195,7 +197,7 @@ namespace SELNEVO.DiffUI.Core.Models
             if (!reader.TryReadStream(stream, out var gitVersion))
             {
                 _logger.Log(LogLevel.Error, "Failed to read content of " + version.Name);
-                return null;
+                return new DiffTree();
             }
             _diffTreeTaskManager.AddCompareJob(inMemoryVersion.ArchiveId, gitVersion, inMemoryVersion);
             return await _diffTreeTaskManager.GetCurrentResultAsync(inMemoryVersion.ArchiveId);
@@ -332,8 +334,9 @@ namespace SELNEVO.DiffUI.Core.Models
             {
                 await GetWorkingCopyChangesAsync(version);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError(ex, "LoadChangesAsync");
             }
         }
         #endregion Properties

@@ -59,7 +59,8 @@ namespace SELNEVO.DiffUI.Core.Models
             get => Children.Count != 1 || Children[0] != null;
             set
             {
-                ToggleExpandedState();
+                if (value != IsExpanded)
+                    ToggleExpandedState();
             }
         }
         private void ToggleExpandedState()

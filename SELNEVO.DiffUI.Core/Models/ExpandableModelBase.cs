@@ -28,8 +28,7 @@ namespace SELNEVO.DiffUI.Core.Models
 
         public void CollapseChildren()
         {
-            if (_children is { } &&
-                _children.Any())
+            if (_children is { })
             {
                 _children = null;
                 OnPropertyChanged(nameof(Children));
@@ -72,7 +71,11 @@ namespace SELNEVO.DiffUI.Core.Models
                     return false;
                 return !CanExpand;
             }
-            set => Expand();
+            set
+            {
+                if (value != IsExpanded)
+                    Expand();
+            }
         }
         protected void Expand()
         {

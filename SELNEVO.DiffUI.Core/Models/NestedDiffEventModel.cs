@@ -50,7 +50,7 @@ namespace SELNEVO.DiffUI.Core.Models
 
         public void CollapseChildren()
         {
-            if (_children != null && System.Linq.Enumerable.Any(_children))
+            if (_children != null)
             {
                 _children = null;
                 this.OnPropertyChanged("Children");
@@ -103,7 +103,8 @@ namespace SELNEVO.DiffUI.Core.Models
             }
             set
             {
-                Expand();
+                if (value != IsExpanded)
+                    Expand();
             }
         }
 

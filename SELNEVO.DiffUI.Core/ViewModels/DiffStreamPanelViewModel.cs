@@ -29,7 +29,7 @@ public class DiffStreamPanelViewModel : ViewModelBase
         DiffEvents = new(events.Select(e => new DiffEventExpanderViewModel(new(e))));
     }
 
-    public DiffEventExpanderViewModel SelectedEvent => DiffEvents[_selectedEventIndex];
+    public DiffEventExpanderViewModel SelectedEvent => _selectedEventIndex >= 0 && _selectedEventIndex < DiffEvents.Count ? DiffEvents[_selectedEventIndex] : null;
 
     public int SelectedEventIndex
     {
@@ -65,6 +65,7 @@ public class DiffStreamPanelViewModel : ViewModelBase
 
         var selected = SelectedEvent;
         DiffEvents.RemoveAt(SelectedEventIndex);
+        OnPropertyChanged(nameof(SelectedEvent));
 
         OnDiffEventRemoved(selected.DiffEvent);
     }

@@ -67,7 +67,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             }
             catch (Exception ex)
             {
-                _logger.LogError("Failed to export FileVersion", ex);
+                _logger.LogError(ex, "Failed to export FileVersion");
                 return false;
             }
 

@@ -80,6 +80,7 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             catch (Exception e)
             {
                 _logger.LogError(e, e.Message);
+                return;
             }
             var eventArgs = new DialogCloseRequestedEventArgs(true);
             CloseRequested?.Invoke(this, eventArgs);

@@ -42,7 +42,8 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             }
             catch (Exception e)
             {
-                LoggerFactory.CreateLogger<LicenseAgreementDialogViewModel>().Log(LogLevel.Error, "Failed to save user accepting license", e);
+                LoggerFactory.CreateLogger<LicenseAgreementDialogViewModel>().Log(LogLevel.Error, e, "Failed to save user accepting license");
+                return;
             }
             var eventArgs = new DialogCloseRequestedEventArgs(true);
             CloseRequested?.Invoke(this, eventArgs);

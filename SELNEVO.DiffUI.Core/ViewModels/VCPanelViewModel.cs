@@ -72,9 +72,12 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             if (!VPRepository.TryInitialize(_repo.TrackedPath, out var repo)) return;
 
             _repo = repo;
+            InitializeFromRepo(_repo);
+            OnPropertyChanged(nameof(Branches));
             
             _commitCommands = GetCommitCommands();
             CommitCommands = new ObservableCollection<ICommand>(_commitCommands);
+            OnPropertyChanged(nameof(CommitCommands));
             
             OnPropertyChanged(nameof(IsRepoInvalid));
         }
@@ -93,7 +96,11 @@ namespace SELNEVO.DiffUI.Core.ViewModels
             {
                 if (value == _currentBranch) return;
 
-                if (!_repo.TrySwitchBranch(value)) return;
+                if (!_repo.TrySwitchBranch(value))
+                {
+                    OnPropertyChanged(nameof(CurrentBranch));
+                    return;
+                }
                 
                 _currentBranch = value;
                 OnPropertyChanged(nameof(CurrentBranch));

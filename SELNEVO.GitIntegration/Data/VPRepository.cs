@@ -233,7 +233,15 @@ namespace SELNEVO.GitIntegration.Data
       using (var repo = new Repository(_path))
       {
         var localBranch = repo.Branches.Where(b => b.FriendlyName == branch).Single();
-        var target = Commands.Checkout(repo, localBranch);
+        Branch target;
+        try
+        {
+          target = Commands.Checkout(repo, localBranch);
+        }
+        catch (CheckoutConflictException)
+        {
+          return false;
+        }
         if (target != null)
         {
           CurrentBranch = target.FriendlyName;

@@ -87,6 +87,11 @@ namespace BranchHopper.Tests
             userInfo.OkCommand.Execute(null);
             Assert.True(closedWith);
             Assert.Equal("new@users.example", settings.LoadSettings().LicenseAgreement.EmailOfUserThatAccepted);
+
+            File.WriteAllText(Path.Combine(DirectoryUtils.GetValidAppDataPath(), "BranchHopperSettings.json"), "{ not json");
+            (closedWith, userInfo.Email) = (null, "later@users.example");
+            userInfo.OkCommand.Execute(null);
+            Assert.Null(closedWith);
         }
 
         [Fact]

@@ -91,6 +91,12 @@ namespace BranchHopper.Tests
             Assert.Equal("master", panel.CurrentBranch);
             Assert.Equal(new[] { ("notes.txt", TrackedItemType.File), ("sample.gh", TrackedItemType.VPFile) },
                 panel.TrackedItems.Select(i => (i.Name, i.ItemType)).OrderBy(i => i.Name));
+            var notes = panel.TrackedItems.First();
+            notes.IsExpanded = true;
+            notes.IsExpanded = true;
+            Assert.True(notes.IsExpanded);
+            notes.IsExpanded = false;
+            Assert.False(notes.IsExpanded);
 
             panel.CommitCommand.Execute(null);
             Assert.True(panel.HasTrackedItems);
@@ -123,8 +129,18 @@ namespace BranchHopper.Tests
             Assert.Equal(new[] { "master", "feature" }, panel.Branches);
             Assert.Equal("feature", new VPRepository(folder).CurrentBranch);
 
+            var changed = new List<string>();
+            panel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             panel.CurrentBranch = "missing";
-            Assert.Equal("feature", panel.CurrentBranch);
+            Assert.Equal(("feature", nameof(panel.CurrentBranch)), (panel.CurrentBranch, changed.Single()));
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "feature notes");
+            (panel.CommitMessage, panel.SelectedCommitCommandIndex) = ("feature", 0);
+            panel.CommitCommand.Execute(null);
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "unsaved");
+            changed.Clear();
+            panel.CurrentBranch = "master"; // would overwrite the unsaved notes
+            Assert.Equal(("feature", "feature", nameof(panel.CurrentBranch)), (panel.CurrentBranch, new VPRepository(folder).CurrentBranch, changed.Single()));
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "feature notes");
             panel.CurrentBranch = "master";
             Assert.Equal("master", new VPRepository(folder).CurrentBranch);
             Assert.Equal(2, switches);
@@ -159,12 +175,16 @@ namespace BranchHopper.Tests
         public void VersionControlPanelInitializesAFolderThatIsNoRepository()
         {
             var folder = Sample.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "notes");
             var panel = new VCPanelViewModel(folder);
             Assert.True(panel.IsRepoInvalid);
+            var changed = new List<string>();
+            panel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
 
             panel.InitializeRepoCommand.Execute(null);
             Assert.False(panel.IsRepoInvalid);
             Assert.True(new VPRepository(folder).IsValid);
+            Assert.Equal(new[] { nameof(panel.Branches), nameof(panel.CommitCommands) }, changed.Intersect(new[] { nameof(panel.Branches), nameof(panel.CommitCommands) }));
         }
 
         [Fact]
@@ -266,6 +286,7 @@ namespace BranchHopper.Tests
             Assert.Equal(new[] { folder }, files.Items.Select(i => i.Path));
             Assert.Null(files.Root.Children.Single());
             files.Root.IsExpanded = true;
+            files.Root.IsExpanded = true;
             Assert.Equal(new[] { "a.gh", "b.ghx", "sub" }, files.Root.Children.Select(c => c.Name).OrderBy(n => n));
             files.SelectedItem = files.Root.Children.Single(c => c.Name == "sub");
             Assert.False(files.OpenSelectedFileCommand.CanExecute(null));
@@ -298,8 +319,14 @@ namespace BranchHopper.Tests
             Assert.Equal("Extra", added.Name);
             Assert.Null(added.Children.Single());
             added.IsExpanded = true;
+            added.IsExpanded = true;
             Assert.True(added.IsExpanded);
             Assert.Contains("Result -> Extra", added.Children.Select(c => c.Name));
+            var leaf = added.Children.First(c => c.Name == "Result -> Extra");
+            leaf.IsExpanded = true;
+            Assert.Empty(leaf.Children);
+            leaf.IsExpanded = false;
+            Assert.Equal((false, null), (leaf.IsExpanded, leaf.Children.Single()));
             Assert.All(added.Children, c => Assert.True(c.DiffEvent.IsDependent));
             added.ExpandCommand.Execute(null);
             Assert.Equal((false, null), (added.IsExpanded, added.Children.Single()));
@@ -356,10 +383,14 @@ namespace BranchHopper.Tests
 
             Assert.Equal(events.Select(e => e.EventType.ToString()), panel.DiffEvents.Select(e => e.Name));
             panel.SelectedEventIndex = 1;
+            var changed = new List<string>();
+            panel.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
             panel.RemoveSelectedDiffEventCommand.Execute(null);
             Assert.Same(events[1], removed);
             Assert.Equal(events.Count - 1, panel.DiffEvents.Count);
+            Assert.Equal((nameof(panel.SelectedEvent), events[2]), (changed.Single(), panel.SelectedEvent.DiffEvent));
             (panel.SelectedEventIndex, removed) = (events.Count, null);
+            Assert.Null(panel.SelectedEvent);
             panel.RemoveSelectedDiffEventCommand.Execute(null);
             Assert.Null(removed);
         }

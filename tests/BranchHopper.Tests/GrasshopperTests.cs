@@ -209,6 +209,10 @@ namespace BranchHopper.Tests
             Assert.True(model.ChangeFileVersion(model.ActiveFileVersions.First().Version));
             Assert.True(Instances.ActiveCanvas.Document.Has(Sample.Extra));
             Assert.Equal(8, model.Changes());
+
+            File.WriteAllText(path, "not a definition");
+            model.CompareVersion = null;
+            Assert.True(Gh.Until(() => model.Changes() == 0));
         });
 
         [Fact]
