@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Extensions.Logging;
 using SELNEVO.RhinoIntegration.Core.GrasshopperInteraction.Observing;
 
 namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction
@@ -30,8 +31,10 @@ namespace SELNEVO.RhinoIntegration.Core.GrasshopperInteraction
                     _loadObserver = null;
                     NotifyPlugInLoaded();
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Rhino.RhinoApp.WriteLine($"{GetType().Name} failed to load: {ex.Message}");
+                    GHGit.Core.Utilities.LoggerFactory.CreateLogger<GrasshopperPlugIn>().LogError(ex, "LoadPlugIn");
                 }
             };
         }

@@ -31,6 +31,11 @@ namespace BranchHopper.Tests
         private static ToolStripButton Toggle() =>
             Instances.DocumentEditor.Controls[0].Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Last(b => b.Name == "toggleUIOverlay");
 
+        private class FailingPlugIn : GrasshopperPlugIn
+        {
+            public override void LoadPlugIn() => throw new InvalidOperationException("no services");
+        }
+
         [Fact]
         public void LoadingTodayReportsTheExpiryAndAddsNothing() => Gh.Run(() =>
         {
@@ -43,6 +48,7 @@ namespace BranchHopper.Tests
             try
             {
                 Assert.Equal(GH_LoadingInstruction.Proceed, new BranchHopperAssemblyPriority().PriorityLoad());
+                _ = new FailingPlugIn();
                 Assert.True(RhinoApp.RunScript("_Grasshopper", false));
             }
             finally
@@ -51,6 +57,7 @@ namespace BranchHopper.Tests
             }
 
             Assert.Contains("Branch Hopper has expired and is not loaded.", output.ToString());
+            Assert.Contains("FailingPlugIn failed to load: no services", output.ToString());
             Gh.Edit(doc, DiffTests.Edited());
             var waited = System.Diagnostics.Stopwatch.StartNew();
             Gh.Until(() => waited.ElapsedMilliseconds > 1000);
