@@ -53,10 +53,11 @@ namespace GHGit.Core.Diff
         private bool IsTaskRunning()
         {
             // We only care about tracking one compute task at a time.
-            if (_currentJob is not null)
+            var job = _currentJob;
+            if (job is not null)
             {
-                if (_currentJob.Task.Status == TaskStatus.RanToCompletion
-                   || _currentJob.Task.Status == TaskStatus.Faulted)
+                if (job.Task.Status == TaskStatus.RanToCompletion
+                   || job.Task.Status == TaskStatus.Faulted)
                 {
                     return false;
                 }
@@ -71,7 +72,7 @@ namespace GHGit.Core.Diff
         {
             lock (_sync)
             {
-                if (_currentJob is not null && _currentJob.Task.Status == TaskStatus.Running)
+                if (_currentJob is not null && _currentJob.Id == jobId && _currentJob.Task.Status == TaskStatus.Running)
                 {
                     _currentJob.Cts.Cancel();
                     _currentJob = null;
