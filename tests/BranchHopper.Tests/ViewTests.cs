@@ -42,13 +42,15 @@ namespace BranchHopper.Tests
         public void OverlaySettingsSaveTheTickedBoxesAndCancelKeepsTheSaved()
         {
             var overlay = new UIOverlaySettingsViewModel(_settings, NullLogger<UIOverlaySettingsViewModel>.Instance);
+            var (first, closes) = (new UIOverlaySettingsDialog { DataContext = overlay }, 0);
+            first.Closing += (s, e) => closes++;
             AsUser<UIOverlaySettingsDialog>(d =>
             {
                 Box(d, "Moved").Checked = false;
                 Assert.Null(Box(d, "Show all").Checked);
                 Press(d, "Save");
                 Assert.False(d.Visible);
-            }, new UIOverlaySettingsDialog { DataContext = overlay }.ShowModal);
+            }, first.ShowModal);
             Assert.Equal((false, true), (_settings.LoadSettings().UIOverlaySettings.DisplayMoved, _settings.LoadSettings().UIOverlaySettings.DisplayAdded));
 
             AsUser<UIOverlaySettingsDialog>(d =>
@@ -61,6 +63,7 @@ namespace BranchHopper.Tests
             }, new UIOverlaySettingsDialog { DataContext = overlay }.ShowModal);
             Assert.Equal((true, false), (overlay.ShowAdded, overlay.ShowMoved));
             Assert.True(_settings.LoadSettings().UIOverlaySettings.DisplayAdded);
+            Assert.Equal(1, closes);
         }
 
         [Fact]
@@ -117,6 +120,7 @@ namespace BranchHopper.Tests
             var target = Path.Combine(Sample.TempFolder(), "export.gh");
             host.Files.Enqueue(target);
             var service = new ExportFileVersionService(new ExportFileVersionDialogViewModel(host, NullLogger.Instance));
+            var closedAgain = 0;
 
             AsUser<ExportFileVersionDialog>(d =>
             {
@@ -125,8 +129,11 @@ namespace BranchHopper.Tests
                 d.Children.OfType<ListBox>().Single().SelectedIndex = 0;
                 Press(d, "Export");
                 Assert.False(d.Visible);
+                d.Closing += (s, e) => closedAgain++;
             }, () => service.ExportFileVersion(versions.ReadAll(repo, "sample.gh").Select(v => new GHFileVersionViewModel(v, versions, repo))));
             Assert.Equal(File.ReadAllBytes(Path.Combine(folder, "sample.gh")), File.ReadAllBytes(target));
+            AsUser<ExportFileVersionDialog>(d => Press(d, "Cancel"), () => service.ExportFileVersion(Enumerable.Empty<GHFileVersionViewModel>()));
+            Assert.Equal(0, closedAgain);
         }
 
         [Fact]
@@ -136,6 +143,7 @@ namespace BranchHopper.Tests
             var host = new Host { Repo = repo, RelativePath = "sample.gh" };
             var versions = VersionedFilesRepositoryFactory.CreateInstance(host);
             var service = new CreateNewFileVersionService(new CreateFileVersionDialogViewModel(host, versions));
+            var closedAgain = 0;
 
             new Sample { SliderValue = 1 }.Save(Path.Combine(folder, "sample.gh"));
             AsUser<CreateFileVersionDialog>(d =>
@@ -143,6 +151,7 @@ namespace BranchHopper.Tests
                 Assert.Contains(d.Children.OfType<Label>(), l => l.Text == "Version Name (v_002)");
                 Press(d, "OK");
                 Assert.False(d.Visible);
+                d.Closing += (s, e) => closedAgain++;
             }, service.CreateNewFileVersion);
             new Sample { SliderValue = 2 }.Save(Path.Combine(folder, "sample.gh"));
             AsUser<CreateFileVersionDialog>(d =>
@@ -152,6 +161,7 @@ namespace BranchHopper.Tests
             }, service.CreateNewFileVersion);
             AsUser<CreateFileVersionDialog>(d => Press(d, "Cancel"), service.CreateNewFileVersion);
             Assert.Equal(new[] { "typed", "v_002", "first" }, versions.ReadAll(repo, "sample.gh").Select(v => v.Name));
+            Assert.Equal(0, closedAgain);
         }
     }
 }

@@ -38,8 +38,16 @@ namespace SELNEVO.DiffUI.EtoCore.Views
             _ok.Command = ViewModel.OkCommand;
             _cancel.Command = ViewModel.CancelCommand;
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
-            ViewModel.CloseRequested += (s, args) => Close();
+            ViewModel.CloseRequested += ViewModel_CloseRequested;
+            // the service shows its one view model in every dialog it makes: let go of it on closing
+            Closing += (s, args) =>
+            {
+                ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+                ViewModel.CloseRequested -= ViewModel_CloseRequested;
+            };
         }
+
+        private void ViewModel_CloseRequested(object sender, EventArgs e) => Close();
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

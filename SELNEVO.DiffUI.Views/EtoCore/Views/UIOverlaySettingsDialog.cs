@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using Eto.Forms;
+using SELNEVO.DiffUI.Core.Events;
 using SELNEVO.DiffUI.Core.ViewModels;
 
 namespace SELNEVO.DiffUI.EtoCore.Views
@@ -42,10 +44,20 @@ namespace SELNEVO.DiffUI.EtoCore.Views
         {
             _save.Command = ViewModel.SaveCommand;
             _cancel.Command = ViewModel.CancelCommand;
-            ViewModel.PropertyChanged += (s, args) => ShowValues();
-            ViewModel.CloseRequested += (s, args) => Close();
+            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            ViewModel.CloseRequested += ViewModel_CloseRequested;
+            // the overlay menu item shows the one view model in every dialog it makes: let go of it on closing
+            Closing += (s, args) =>
+            {
+                ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+                ViewModel.CloseRequested -= ViewModel_CloseRequested;
+            };
             ShowValues();
         }
+
+        private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e) => ShowValues();
+
+        private void ViewModel_CloseRequested(object sender, DialogCloseRequestedEventArgs e) => Close();
 
         private void ShowValues()
         {
