@@ -143,7 +143,6 @@ internal abstract class ChunkBase
   {
     if (_chunk.ItemExists(key, 0) || _chunk.ItemExists(key, -1))
     {
-      _chunk.RemoveItem(key, -1);
       RemoveItems(key);
     }
 
@@ -245,6 +244,8 @@ internal abstract class ChunkBase
   protected bool RemoveItems(string key)
   {
     var index = 0;
+
+    _chunk.RemoveItem(key, -1);
 
     if (!_chunk.ItemExists(key, index))
     {
